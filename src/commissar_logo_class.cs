@@ -1,0 +1,127 @@
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+namespace crosstown
+{
+  /// <summary>
+  /// Startup splash: plays a jingle and reveals the logo in pieces, then hands over to the title
+  /// screen.
+  /// </summary>
+  class commissar_logo_class : constants_class
+  {
+    private Game1 parent;
+    public RenderTarget2D screen;
+    private Texture2D logo_tex;
+    private Song logo_tune;
+
+    public bool started;
+    private int time;
+
+    public commissar_logo_class( Game1 p )
+    {
+      parent = p;
+      screen = new RenderTarget2D( parent.GraphicsDevice, 216, 216, 1, SurfaceFormat.Color );
+      started = false;
+  }
+
+    public void load_assets()
+    {
+      logo_tex = parent.Content.Load<Texture2D>( "art/commissar 6000" );
+      logo_tune = parent.Content.Load<Song>( "sfx/commissar_startup" );
+    }
+
+    private bool start_button_pressed()
+    {
+      int p_ind;
+      GamePadState controller_state;
+      GamePadButtons buttons;
+
+      for( p_ind = 0; p_ind < 4; p_ind++ )
+      {
+        controller_state = GamePad.GetState( (PlayerIndex)p_ind );
+        buttons = controller_state.Buttons;
+        if(buttons.Start == ButtonState.Pressed) return true;
+      }
+      return false;
+    }
+
+    public void update()
+    {
+      if(!started)
+      {
+        MediaPlayer.Play( logo_tune );
+        time = 0;
+        started = true;
+      }
+
+      time++;
+      // 120 updates is the full splash length; any controller's Start ends it early.
+      if(time > 120 || start_button_pressed() )
+      {
+        MediaPlayer.Stop();
+        parent.mode = mode_enum.title;
+      }
+    }
+
+    public void draw_logo( SpriteBatch spriteBatch )
+    {
+      Vector2 offset = new Vector2();
+      Rectangle r;
+
+      // Pieces appear at 10-update intervals: top-left third, middle third, right third, then the
+      // bottom half, each tinted differently.
+      if(time > 40)
+      {
+        r = new Rectangle( 0, logo_tex.Height / 2,
+                            logo_tex.Width, logo_tex.Height / 2 );
+        offset.X = ( 216 - logo_tex.Width ) / 2;
+        // Bottom half sits from the screen's middle row, 108 of 216.
+        offset.Y = 108;
+        spriteBatch.Draw( logo_tex, offset, r, sprite_color( 0 ) );
+      }
+
+      if(time > 30)
+      {
+        r = new Rectangle( logo_tex.Width * 2 / 3, 0,
+                           logo_tex.Width / 3, logo_tex.Height / 2 );
+        offset.X = ( 216 - logo_tex.Width ) / 2;
+        offset.Y = ( 216 - logo_tex.Height ) / 2;
+        offset.X += logo_tex.Width * 2 / 3;
+        spriteBatch.Draw( logo_tex, offset, r, sprite_color( 3 ) );
+      }
+
+      if(time > 20)
+      {
+        r = new Rectangle( logo_tex.Width / 3, 0,
+                           logo_tex.Width / 3, logo_tex.Height / 2 );
+        offset.X = ( 216 - logo_tex.Width ) / 2;
+        offset.Y = ( 216 - logo_tex.Height ) / 2;
+        offset.X += logo_tex.Width / 3;
+        spriteBatch.Draw( logo_tex, offset, r, sprite_color( 4 ) );
+      }
+
+      if(time > 10)
+      {
+        r = new Rectangle( 0, 0, logo_tex.Width / 3, logo_tex.Height / 2 );
+        offset.X = ( 216 - logo_tex.Width ) / 2;
+        offset.Y = ( 216 - logo_tex.Height ) / 2;
+        spriteBatch.Draw( logo_tex, offset, r, sprite_color( 1 ) );
+      }
+    }
+
+    public void draw()
+    {
+      if(!started) return;
+
+      parent.spriteBatch.GraphicsDevice.SetRenderTarget( 0, screen );
+      parent.spriteBatch.GraphicsDevice.Clear( Color.Black );
+      parent.spriteBatch.Begin();
+      draw_logo( parent.spriteBatch );
+      parent.spriteBatch.End();
+      parent.spriteBatch.GraphicsDevice.SetRenderTarget( 0, null );
+    }
+  }
+}
