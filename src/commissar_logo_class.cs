@@ -23,7 +23,7 @@ namespace crosstown
     public commissar_logo_class( Game1 p )
     {
       parent = p;
-      screen = new RenderTarget2D( parent.GraphicsDevice, 216, 216, 1, SurfaceFormat.Color );
+      screen = new RenderTarget2D( parent.GraphicsDevice, 216, 216, false, SurfaceFormat.Color, DepthFormat.None );
       started = false;
   }
 
@@ -116,12 +116,12 @@ namespace crosstown
     {
       if(!started) return;
 
-      parent.spriteBatch.GraphicsDevice.SetRenderTarget( 0, screen );
+      parent.spriteBatch.GraphicsDevice.SetRenderTarget( screen );
       parent.spriteBatch.GraphicsDevice.Clear( Color.Black );
       parent.spriteBatch.Begin();
       draw_logo( parent.spriteBatch );
       parent.spriteBatch.End();
-      parent.spriteBatch.GraphicsDevice.SetRenderTarget( 0, null );
+      parent.spriteBatch.GraphicsDevice.SetRenderTarget( null );
     }
   }
 }

@@ -10,11 +10,6 @@ using Microsoft.Xna.Framework.Media;
 
 namespace crosstown
 {
-    public enum mode_enum
-    {
-        intro, ending, commissar_logo, title, menu, buy, normal, endless, credits
-    };
-
     /// <summary>
     /// Runs a single mode at a time. Update and Draw both switch on mode, and any mode not named
     /// falls to maingame.
@@ -140,7 +135,7 @@ namespace crosstown
 					// the Stopped state is seen. Natural endings and skips therefore take the same
 					// path.
 					if (this.intro_videoPlayer.State == MediaState.Stopped)
-						mode = mode_enum.title;
+						mode = mode_enum.commissar_logo;
 					else if (stop_video_check())
 						intro_videoPlayer.Stop();
 					break;
@@ -211,11 +206,8 @@ namespace crosstown
 					break;
             }
 
-			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-
-			// Must be set after Begin because SaveStateMode.None leaves sampler state alone. Point
-			// filtering keeps the 3x magnified pixels sharp.
-			graphics.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.Point;
+			// Point filtering keeps the 3x magnified pixels sharp.
+			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.PointClamp, null, null);
 			
 			int ms, cx, cy;
 			Rectangle r;
@@ -252,23 +244,23 @@ namespace crosstown
 				{
 					case mode_enum.commissar_logo:
                         if (commissar_logo.started)
-                            spriteBatch.Draw(commissar_logo.screen.GetTexture(), r, Color.White);
+                            spriteBatch.Draw(commissar_logo.screen, r, Color.White);
 						break;
 
 					case mode_enum.title:
                         if (title.started)
-                            spriteBatch.Draw(title.screen.GetTexture(), r, Color.White);
+                            spriteBatch.Draw(title.screen, r, Color.White);
 						break;
 
 					case mode_enum.menu:
-						spriteBatch.Draw(menu.screen.GetTexture(), r, Color.White);
+						spriteBatch.Draw(menu.screen, r, Color.White);
 						break;
 
 					case mode_enum.buy:
 						break;
 
 					default:
-						spriteBatch.Draw(maingame.screen.GetTexture(), r, Color.White);
+						spriteBatch.Draw(maingame.screen, r, Color.White);
 						break;
 				}
 			}

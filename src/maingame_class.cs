@@ -116,7 +116,7 @@ namespace crosstown
 
 			started = false;
 			
-			screen = new RenderTarget2D(graphicsDevice, 27 * 8, 27 * 8, 1, SurfaceFormat.Color);
+			screen = new RenderTarget2D(graphicsDevice, 27 * 8, 27 * 8, false, SurfaceFormat.Color, DepthFormat.None);
 		
 			random = new System.Random();
 
@@ -226,8 +226,8 @@ namespace crosstown
 			win2_sfx = new sfx_class(Content.Load<SoundEffect>("sfx/win2"));
 
 			powerup_sfx[0] = new sfx_class(Content.Load<SoundEffect>("sfx/powerups/shoes"));
-			powerup_sfx[1] = new sfx_class(Content.Load<SoundEffect>("sfx/powerups/rapidgun"));
-			powerup_sfx[2] = new sfx_class(Content.Load<SoundEffect>("sfx/powerups/powerdrill"));
+			powerup_sfx[1] = new sfx_class(Content.Load<SoundEffect>("sfx/powerups/powerdrill"));
+			powerup_sfx[2] = new sfx_class(Content.Load<SoundEffect>("sfx/powerups/rapidgun"));
 
 			music = Content.Load<Song>("sfx/lockbox8bit");
 			MediaPlayer.IsRepeating = false;
@@ -533,9 +533,9 @@ namespace crosstown
 		{
 			monster_enum temp;
 			int n, m;
-			for (n = 2; n < (int)monster_enum.pokeball; ++n)
+			for (n = 2; n < (int)monster_enum.cobrapede; ++n)
 			{
-				m = random.Next(2, (int)monster_enum.pokeball);
+				m = random.Next(2, (int)monster_enum.cobrapede);
 				temp = endless_monsters[n];
 				endless_monsters[n] = endless_monsters[m];
 				endless_monsters[m] = temp;
@@ -651,10 +651,10 @@ namespace crosstown
 			for (x = 0; x < max_qreds_onscreen; ++x)
 				new_implosion(0);
 
-			// A pokeball is placed in the centre on levels 20 and 40 (and every twentieth endless
+			// A cobrapede is placed in the centre on levels 20 and 40 (and every twentieth endless
 			// level), but never once the boss fight is active.
 			if ((level % 20 == 0) && (bossfight < 1))
-				new_monster(11, 11, (int)monster_enum.pokeball, 0);
+				new_monster(11, 11, (int)monster_enum.cobrapede, 0);
 
 			// Each level spawns one monster per level number at start, so level 12 begins with 12
 			// implosions queued on top of the timed ones.
@@ -820,8 +820,8 @@ namespace crosstown
 			{
 				// need to find the max we can generate right now
 				t = (level / 2) + 1;
-				if (t > (int)monster_enum.pokeball)
-					t = (int)monster_enum.pokeball;
+				if (t > (int)monster_enum.cobrapede)
+					t = (int)monster_enum.cobrapede;
 				implode_monster(endless_monsters[random.Next(t)]);
 			}
 			else
@@ -1512,7 +1512,7 @@ namespace crosstown
 		{
 			// Everything is drawn into the small render target, which the caller then draws to the
 			// backbuffer.
-			spriteBatch.GraphicsDevice.SetRenderTarget(0, screen);
+			spriteBatch.GraphicsDevice.SetRenderTarget(screen);
 			spriteBatch.GraphicsDevice.Clear(Color.Black);
 
 
@@ -1525,7 +1525,7 @@ namespace crosstown
 
 			spriteBatch.End();
 
-			spriteBatch.GraphicsDevice.SetRenderTarget(0, null);
+			spriteBatch.GraphicsDevice.SetRenderTarget(null);
 		}
 	}
 }

@@ -45,7 +45,7 @@ namespace crosstown
 		public menu_class(GraphicsDevice graphicsDevice, Game1 p)
 		{
             // 216 x 216 screen
-			screen = new RenderTarget2D(graphicsDevice, MAINSCREEN_SIZE, MAINSCREEN_SIZE, 1, SurfaceFormat.Color);
+			screen = new RenderTarget2D(graphicsDevice, MAINSCREEN_SIZE, MAINSCREEN_SIZE, false, SurfaceFormat.Color, DepthFormat.None);
 			
 			parent = p;
 
@@ -107,11 +107,11 @@ namespace crosstown
 			if (!parent.IsActive)
 				return;
 
-			// Every pad and the keyboard are polled each frame, so the keyboard acts in each of
-			// the four iterations.
+			// Every pad is polled each frame; the keyboard counts as the first player's, so one
+			// key press acts once.
 			for (int n = 0; n < MAX_PLAYERS; n++)
 			{
-				if ((GamePad.GetState((PlayerIndex)n).Buttons.A == ButtonState.Pressed) || (Keyboard.GetState().IsKeyDown(Keys.Z)))
+				if ((GamePad.GetState((PlayerIndex)n).Buttons.A == ButtonState.Pressed) || (Keyboard.GetState().IsKeyDown(Keys.Z) && n == 0))
 				{
 					parent.maingame.advance_pressed[n] = true;
 
@@ -120,7 +120,7 @@ namespace crosstown
 					parent.maingame.starting_player = n;
 					do_choice();
 				}
-				else if ((GamePad.GetState((PlayerIndex)n).ThumbSticks.Left.Y < -0.5f) || (GamePad.GetState((PlayerIndex)n).DPad.Down == ButtonState.Pressed) || (Keyboard.GetState().IsKeyDown(Keys.Down)))
+				else if ((GamePad.GetState((PlayerIndex)n).ThumbSticks.Left.Y < -0.5f) || (GamePad.GetState((PlayerIndex)n).DPad.Down == ButtonState.Pressed) || (Keyboard.GetState().IsKeyDown(Keys.Down) && n == 0))
 				{
 					// Moves only on the transition into a held direction, so holding the stick
 					// steps once per press.
@@ -132,7 +132,7 @@ namespace crosstown
 					}
 					joystick_pressed[n] = true;
 				}
-				else if ((GamePad.GetState((PlayerIndex)n).ThumbSticks.Left.Y > 0.5f) || (GamePad.GetState((PlayerIndex)n).DPad.Up == ButtonState.Pressed) || (Keyboard.GetState().IsKeyDown(Keys.Up)))
+				else if ((GamePad.GetState((PlayerIndex)n).ThumbSticks.Left.Y > 0.5f) || (GamePad.GetState((PlayerIndex)n).DPad.Up == ButtonState.Pressed) || (Keyboard.GetState().IsKeyDown(Keys.Up) && n == 0))
 				{
 					if (joystick_pressed[n] == false)
 					{
@@ -218,7 +218,7 @@ namespace crosstown
 		public void draw(SpriteBatch spriteBatch)
 		{
 			// Fill screen black
-			spriteBatch.GraphicsDevice.SetRenderTarget(0, screen);
+			spriteBatch.GraphicsDevice.SetRenderTarget(screen);
 			spriteBatch.GraphicsDevice.Clear(Color.Black);
 
 			spriteBatch.Begin();
@@ -232,7 +232,7 @@ namespace crosstown
 			spriteBatch.End();
 
 			// set render target back to window.
-			spriteBatch.GraphicsDevice.SetRenderTarget(0, null);
+			spriteBatch.GraphicsDevice.SetRenderTarget(null);
 		}
 	}
 }

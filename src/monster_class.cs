@@ -823,7 +823,7 @@ namespace crosstown
                 // The square grows 4 pixels every other tick (reload = 1) and strikes once it is
                 // wider than the screen.
                 squaresize += 4;
-                if (squaresize > ((RenderTarget)parent.screen).Width) {
+                if (squaresize > parent.screen.Width) {
                     // push everything to the outside!
                     lives--;
                     // Each strike costs a life and restarts a smaller square: 24 with three lives,
@@ -877,7 +877,7 @@ namespace crosstown
         private void draw_square(SpriteBatch spriteBatch, Texture2D pixeltex, int size, Color c)
         {
             if (!visible) return;
-            Vector2 center = new Vector2(((RenderTarget)parent.screen).Width / 2, ((RenderTarget)parent.screen).Width / 2);
+            Vector2 center = new Vector2(parent.screen.Width / 2, parent.screen.Width / 2);
             // Scaling the one-pixel texture by size around origin (.5, .5) draws a size-by-size
             // square spinning about its centre.
             spriteBatch.Draw(pixeltex, center, null, c, (float)(rot * Math.PI) / 180, new Vector2(.5f, .5f), (float)size,
@@ -890,7 +890,7 @@ namespace crosstown
             draw_square(spriteBatch, pixeltex, squaresize, Color.DeepPink);
             // Frames are 16x16: the column picks the step frame and the row picks the hurt frame.
             Rectangle srect = new Rectangle(halfstep ? 16 : 0, hurted ? 16 : 0, 16, 16);
-            Rectangle drect = new Rectangle(((RenderTarget)parent.screen).Width / 2 - 8, ((RenderTarget)parent.screen).Width / 2 - 8, 16, 16);
+            Rectangle drect = new Rectangle(parent.screen.Width / 2 - 8, parent.screen.Width / 2 - 8, 16, 16);
             if (attacking)
                 spriteBatch.Draw(piggytex, drect, srect, parent.sprite_color(parent.hud_qreds_color.color));
             else

@@ -40,6 +40,16 @@ namespace crosstown
 			/// </summary>
 			public const int MAINSCREEN_SIZE = (ARRAYSIZE + 2 * MARGIN) * BLOCKSIZE;
 
+			public const int PLAY_WIDTH = ARRAYSIZE;
+			public const int PLAY_HEIGHT = ARRAYSIZE;
+			public const int side_length = BLOCKSIZE;
+
+			public const int FACE_RIGHT = 1;
+			public const int FACE_DOWN = 2;
+			public const int FACE_LEFT = 3;
+			public const int FACE_UP = 4;
+			public enum dir { right = FACE_RIGHT, down = FACE_DOWN, left = FACE_LEFT, up = FACE_UP }
+
 			public const int MAX_RELOAD = 5;
 			public const int DWEEB_HIVE_RELOAD = 100;
 

@@ -64,7 +64,7 @@ namespace crosstown
     public title_class( GraphicsDevice graphicsDevice, Game1 p )
     {
       parent = p;
-      screen = new RenderTarget2D( graphicsDevice, 216, 216, 1, SurfaceFormat.Color );
+      screen = new RenderTarget2D( graphicsDevice, 216, 216, false, SurfaceFormat.Color, DepthFormat.None );
       next_color = 0;
       press_start_visible = false;
       started = false;
@@ -426,13 +426,13 @@ namespace crosstown
     {
       if( !started ) return;
 
-      spriteBatch.GraphicsDevice.SetRenderTarget( 0, screen );
+      spriteBatch.GraphicsDevice.SetRenderTarget( screen );
       spriteBatch.GraphicsDevice.Clear( Color.Black );
       spriteBatch.Begin();
       draw_title( spriteBatch );
       draw_title_anim( spriteBatch );
       spriteBatch.End();
-      spriteBatch.GraphicsDevice.SetRenderTarget( 0, null );
+      spriteBatch.GraphicsDevice.SetRenderTarget( null );
     }
   }
 }
