@@ -19,7 +19,10 @@ namespace Microsoft.Xna.Framework.Media
         private Video video;
         private readonly Stopwatch clock = new Stopwatch();
 
-        static VideoPlayer()
+        /// <summary>
+        /// A disposed game clears the readers that were added, so each game's players add it again.
+        /// </summary>
+        public VideoPlayer()
         {
             ContentTypeReaderManager.AddTypeCreator("Microsoft.Xna.Framework.Content.VideoReader", () => new VideoReader());
         }
