@@ -69,11 +69,12 @@ public sealed class game_driver : IDisposable
     }
 
     /// <summary>
-    /// ENDLESS from the menu, until the first player has appeared in the maze.
+    /// ENDLESS from the menu, with the same maze each time, until the first player has appeared.
     /// </summary>
     public void start_endless()
     {
         to_menu();
+        game.maingame.random = new Random(0);
         press(Keys.Down);
         press(Keys.Z);
         step_until(() => game.maingame.player[0].visible);

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using crosstown;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
@@ -39,6 +41,23 @@ public class play_tests
             d.step_until(() => game.level == 2, 300);
             d.step();
             Assert.Equal(0, game.winner);
+        }
+    }
+
+    [Fact]
+    public void reaper_comes_when_time_runs_out_and_goes_when_a_player_dies()
+    {
+        using (game_driver d = new game_driver())
+        {
+            d.start_endless();
+            maingame_class game = d.game.maingame;
+            typeof(maingame_class).GetField("reaper_timer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, 1);
+            Func<bool> reaper = () => game.monster.Any(m => m.visible && m.type == (int)constants_class.monster_enum.reaper);
+            d.step_until(reaper, 60);
+
+            game.player[0].grace = 0;
+            game.player[0].hurt(game.monster[0]);
+            Assert.False(reaper());
         }
     }
 
