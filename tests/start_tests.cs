@@ -26,15 +26,20 @@ public class start_tests
         }
     }
 
+    /// <summary>
+    /// At the game's own pace, so that the logo's jingle has run as long as the splash.
+    /// </summary>
     [Fact]
     public void title_plays_music_and_enter_opens_menu()
     {
         using (game_driver d = new game_driver())
         {
+            d.game.IsFixedTimeStep = true;
             d.press(Keys.Enter);
             d.step_until(() => d.game.mode == mode_enum.title);
-            d.step();
+            d.step(60);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
+            Assert.True(MediaPlayer.PlayPosition > System.TimeSpan.Zero);
 
             d.press(Keys.Enter);
             Assert.Equal(mode_enum.menu, d.game.mode);
