@@ -16,9 +16,9 @@ namespace crosstown
         maingame_class parent;
         storydata_class story;
 
-        int chapter;
         int cur_page;
-        // None between chapters: the next update opens the current level's chapter.
+        // None between chapters: the next update opens the current level's chapter, the one
+        // before level n being chapter n - 1.
         page_class page;
 
         public textscreen_class(maingame_class p)
@@ -42,7 +42,7 @@ namespace crosstown
         /// </summary>
         void open_page()
         {
-            page = new page_class(story.chapters[chapter].pages[cur_page]);
+            page = new page_class(story.chapters[parent.level - 1].pages[cur_page]);
             string text = "", line = "";
             foreach (string word in page.text.Split(' '))
             {
@@ -69,7 +69,6 @@ namespace crosstown
 
             if (page == null)
             {
-                chapter = parent.level - 1;
                 cur_page = 0;
                 open_page();
             }
@@ -98,7 +97,7 @@ namespace crosstown
             else if (advance)
             {
                 cur_page++;
-                if (cur_page < story.chapters[chapter].pages.Length)
+                if (cur_page < story.chapters[parent.level - 1].pages.Length)
                     open_page();
                 else
                 {
