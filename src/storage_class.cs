@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 
 namespace crosstown
@@ -60,6 +61,11 @@ namespace crosstown
 
 		public void buy()
 		{
+			// Game1 calls this every frame while the mode is buy: the marketplace opens, and the
+			// game goes back to the menu, once the button that chose BUY is up, so that press does
+			// not choose again in the menu.
+			if (GamePad.GetState((PlayerIndex)parent.starting_player).Buttons.A == ButtonState.Pressed || Keyboard.GetState().IsKeyDown(Keys.Z))
+				return;
 			Guide.ShowMarketplace((PlayerIndex)parent.starting_player);
 			parent.parent.mode = mode_enum.menu;
 		}

@@ -69,7 +69,9 @@ public class menu_tests
             d.to_menu();
             d.press(Keys.Down);
             d.press(Keys.Down);
+            // A person's press lasts several frames.
             d.hold(Keys.Z);
+            d.step(6);
             Assert.Equal(mode_enum.buy, d.game.mode);
             d.release(Keys.Z);
             Assert.Equal(mode_enum.menu, d.game.mode);
