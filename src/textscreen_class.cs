@@ -104,7 +104,10 @@ namespace crosstown
                     page = null;
                     parent.textmode = false;
                     if (parent.parent.mode == mode_enum.credits)
+                    {
+                        parent.storage.save();
                         parent.return_to_title();
+                    }
                 }
             }
         }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using crosstown;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -86,19 +87,29 @@ public class story_tests
         }
     }
 
+    /// <summary>
+    /// Level 40 won without a death, when the piggy that the boss leaves collects four qreds,
+    /// is saved on the way from the credits to the title.
+    /// </summary>
     [Fact]
-    public void winning_level_40_plays_ending_then_credits_then_title()
+    public void winning_level_40_plays_ending_then_credits_then_title_and_saves()
     {
         using (game_driver d = new game_driver())
         {
             d.to_menu();
             d.press(Keys.Z);
             maingame_class game = d.game.maingame;
-            game.level = 40;
-            game.level_skippable[40] = true;
+            game.level = 39;
+            game.level_skippable[39] = true;
             d.press(Keys.S);
             d.step();
-            Assert.Equal(mode_enum.ending, d.game.mode);
+            Assert.Equal("LEVEL 40", headline(d));
+            d.press(Keys.Z);
+            d.step_until(() => game.player[0].visible);
+            game.bossfight = 2;
+            game.new_monster(1, 1, (int)constants_class.monster_enum.piggy2, 0);
+            game.monster.First(m => m.visible && m.type == (int)constants_class.monster_enum.piggy2).qreds = 4;
+            d.step_until(() => d.game.mode == mode_enum.ending, 300);
             Assert.Equal(MediaState.Playing, d.game.ending_videoPlayer.State);
 
             d.press(Keys.Enter);
@@ -107,6 +118,10 @@ public class story_tests
             Assert.Equal("CREDITS", headline(d));
             d.press(Keys.Z);
             Assert.Equal(mode_enum.title, d.game.mode);
+
+            game.level_skippable[40] = false;
+            Assert.True(game.storage.load());
+            Assert.True(game.level_skippable[40]);
         }
     }
 }
