@@ -105,7 +105,6 @@ public class story_tests
             d.step();
             Assert.Equal("LEVEL 40", headline(d));
             d.press(Keys.Z);
-            d.step_until(() => game.player[0].visible);
             game.bossfight = 2;
             game.new_monster(1, 1, (int)constants_class.monster_enum.piggy2, 0);
             game.monster.First(m => m.visible && m.type == (int)constants_class.monster_enum.piggy2).qreds = 4;
