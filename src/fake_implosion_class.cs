@@ -62,8 +62,8 @@ namespace crosstown {
 
             for(int i=0;i<100;i++) {
                 r=new Rectangle((int)piece[i].X-1, (int)piece[i].Y-1, 2, 2);
-                // Type 0 picks a new random color for each piece on every frame.
-                if(type==0) c=sprite_color(parent.random.Next(4)+1);
+                // Color 0 picks a new random color for each piece on every frame.
+                if(color==0) c=sprite_color(parent.random.Next(4)+1);
                 else c = sprite_color(color);
                 spriteBatch.Draw(tex, r, c);
             }

@@ -920,12 +920,11 @@ namespace crosstown
 			int n;
 			if (winner > 0)
 			{
-				// In the piggy phase winner stores a monster slot plus one, and only the first 20
-				// monster slots are searched for the piggy.
+				// In the piggy phase winner stores a monster slot plus one.
 				monster[winner - 1].move();
 			}
 			else
-				for (n = 0; n < 20; ++n)
+				for (n = 0; n < 200; ++n)
 				{
 					if (monster[n].type == (int)monster_enum.piggy2 && monster[n].qreds == 4)
 					{

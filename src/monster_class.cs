@@ -104,10 +104,10 @@ namespace crosstown
                 loop_around();
                 reload = 5;
                 qred_get_check();
-            } else if (type == (int)constants_class.monster_enum.cobrapede &&
-                occupied(facing) == 17) {
+            } else if (type == (int)constants_class.monster_enum.cobrapede && occupied(facing) > 0 &&
+                parent.monster[occupied(facing) - 1].type == (int)constants_class.monster_enum.segment) {
                     int o = opposite_dir(facing);
-                    if (occupied(o) != 17)
+                    if (occupied(o) < 1 || parent.monster[occupied(o) - 1].type != (int)constants_class.monster_enum.segment)
                         facing = o;
             }
         }
@@ -340,7 +340,7 @@ namespace crosstown
         private void aggrogator_move()
         {
             bool s = false;
-            for (int i = 0; i < 20; i++) {
+            for (int i = 0; i < 200; i++) {
                 if (can_see(parent.monster[i])) {
                     pursue(parent.monster[i]);
                     s = true;

@@ -192,7 +192,7 @@ namespace crosstown
                 return;
             }
             // Touching piggy1 hurts the player before any input is read.
-            if (parent.piggy1.hit_check(x, y)) { hurt(parent.piggy1); }
+            if (parent.piggy1.hit_check(x, y)) { hurt(parent.piggy1); if (!visible) { return; } }
             controls = this.get_controls();
             if (shooting)
             {

@@ -13,8 +13,13 @@ public class menu_tests
         {
             d.to_menu();
             d.game.maingame.random = new System.Random(1);
-            d.press(Keys.Down);
-            d.press(Keys.Z);
+            // A person's press lasts several frames; each moves or chooses once.
+            d.hold(Keys.Down);
+            d.step(5);
+            d.release(Keys.Down);
+            d.hold(Keys.Z);
+            d.step(5);
+            d.release(Keys.Z);
             Assert.Equal(mode_enum.endless, d.game.mode);
             Assert.False(d.game.maingame.textmode);
             Assert.True(d.game.maingame.player[0].active);
