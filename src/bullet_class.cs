@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-////bullet_class////
 namespace crosstown
 {
     public class bullet_class : sprite_class
@@ -40,7 +39,7 @@ namespace crosstown
                 case 4: if (y == 0) {halfstep = true;} else {y--;} break;
             }
             this.loop_around();
-            visible = true;//side effect
+            visible = true;
         }
         /// <summary>
         /// Checks monsters first, then other bullets, then players, then piggy1, stopping at the
@@ -56,7 +55,7 @@ namespace crosstown
                 if (parent.monster[i].x == x && parent.monster[i].y == y)
                 {
                     parent.monster[i].hurt(this);
-                    this.visible = false;//side effect
+                    this.visible = false;
                     return;
                 }
             }
@@ -69,8 +68,8 @@ namespace crosstown
                    // Two bullets on one cell cancel each other and show an explosion of type 5,
                    // which plays the wall-break sound.
                    parent.new_explosion(x,y,5);
-                   parent.bullet[i].visible = false;//side effect
-                   this.visible = false;//side effect
+                   parent.bullet[i].visible = false;
+                   this.visible = false;
                    return;
                }
             }
@@ -108,7 +107,7 @@ namespace crosstown
             }
             if (!this.wallcheck(facing))
             {
-                visible = false;//side effect
+                visible = false;
                 return;
             }
             switch (facing)

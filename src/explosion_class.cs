@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-////explosion_class////
 namespace crosstown
 {
     public class explosion_class : sprite_class
@@ -33,7 +32,7 @@ namespace crosstown
                 piece[i].W = parent.random.Next(360);
                 // These assignments and the sound cue sit inside the loop, so they repeat 100
                 // times per start call.
-                visible = true;//side effect
+                visible = true;
                 color = t;
                 if (t < 0)
                 {
@@ -64,7 +63,7 @@ namespace crosstown
             life--;
             if (life == 0)
             {
-                visible = false;//side effect
+                visible = false;
                 // When a negative-type explosion expires, the level ends: it advances if the game
                 // is not over, otherwise it sets winner to 0.
                 if (this.color < 0) 

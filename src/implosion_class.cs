@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-////implosion_class////
 namespace crosstown
 {
     public class implosion_class : sprite_class
@@ -41,7 +40,7 @@ namespace crosstown
                 piece[i].X += pol2cart((int)piece[i].W, (int)piece[i].Z * life).X;
                 piece[i].Y += pol2cart((int)piece[i].W, (int)piece[i].Z * life).Y;
             }
-            parent.implode_sfx.cue();//side effect
+            parent.implode_sfx.cue();
         }
 
         /// <summary>
@@ -61,7 +60,7 @@ namespace crosstown
             life--;
             if (life == 0)
             {
-                visible = false;//side effect
+                visible = false;
                 // Decides what appears on completion: type 0 gives a qred, positive t gives a
                 // monster of kind t-1, and negative t gives a player of the given colour.
                 if (type == 0) { parent.new_qred(x, y); }

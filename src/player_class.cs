@@ -34,11 +34,11 @@ namespace crosstown
         }
         public void reset()
         {
-            this.active = false;//side effect
-            this.visible = false;//side effect
-            this.score = 0;//side effect
+            this.active = false;
+            this.visible = false;
+            this.score = 0;
             // Setting lives to -1 marks a player who has not joined.
-            this.lives = -1;//side effect
+            this.lives = -1;
         }
         public void start()
         {
@@ -48,7 +48,7 @@ namespace crosstown
             // so each player faces into the grid.
             if (color % 2 == 1) { facing = 1; }
             else { facing = 3; }
-            visible = true;//side effect
+            visible = true;
             qreds = 0;
             reload = 0;
             halfstep = false;
@@ -61,9 +61,9 @@ namespace crosstown
         }
         public void activate()
         {
-            this.active = true;//side effect
-            this.lives = 3;//side effect
-            this.score = 0;//side effect
+            this.active = true;
+            this.lives = 3;
+            this.score = 0;
         }
         /// <summary>
         /// Players 0 and 1 start on the top row and 2 and 3 on the bottom; even-numbered players
@@ -237,9 +237,9 @@ namespace crosstown
                 parent.new_explosion(x,y,0);
                 return;
             }
-            visible = false;//side effect
-            lives--;//side effect
-            parent.died_on_level = true;//side effect
+            visible = false;
+            lives--;
+            parent.died_on_level = true;
             lvibe = .75f;
             parent.new_explosion(x,y,color);
             parent.clear_reapers();
@@ -248,7 +248,7 @@ namespace crosstown
             if (lives > -1) {parent.new_implosion((int)startpos.X,(int)startpos.Y,type,color);}
             else
             {
-                active = false;//side effect
+                active = false;
                 reload = 50;
             }
             if (attacker.is_player_bullet())
