@@ -36,14 +36,10 @@ namespace crosstown
     private bool start_button_pressed()
     {
       int p_ind;
-      GamePadState controller_state;
-      GamePadButtons buttons;
 
-      for( p_ind = 0; p_ind < 4; p_ind++ )
+      for( p_ind = 0; p_ind < MAX_PLAYERS; p_ind++ )
       {
-        controller_state = GamePad.GetState( (PlayerIndex)p_ind );
-        buttons = controller_state.Buttons;
-        if(buttons.Start == ButtonState.Pressed) return true;
+        if(GamePad.GetState( (PlayerIndex)p_ind ).Buttons.Start == ButtonState.Pressed) return true;
       }
       return false;
     }

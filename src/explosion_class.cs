@@ -57,8 +57,8 @@ namespace crosstown
             if (!visible) { return;}
             for (int i=0;i<100;i++)
             {
-                piece[i].X += pol2cart((int)piece[i].W,(int)piece[i].Z).X;
-                piece[i].Y += pol2cart((int)piece[i].W,(int)piece[i].Z).Y;
+                piece[i].X += pol2cart(piece[i].W,piece[i].Z).X;
+                piece[i].Y += pol2cart(piece[i].W,piece[i].Z).Y;
             }
             life--;
             if (life == 0)

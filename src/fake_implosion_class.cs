@@ -40,7 +40,7 @@ namespace crosstown {
             if(visible==false) return;
 
             // Pieces advance only on every other call, so the burst lasts 40 calls.
-            halfstep=halfstep==false;
+            halfstep=!halfstep;
             if(halfstep==false) return;
 
             for(int i=0;i<100;i++) {

@@ -44,8 +44,8 @@ namespace crosstown {
             else {
                 // Under superspeed only superstep toggles, so halfstep keeps its last value until
                 // draw clears it.
-                if (superspeed==true == true) superstep=superstep==false;
-                else halfstep = halfstep==false;
+                if (superspeed) superstep = !superstep;
+                else halfstep = !halfstep;
                 move2(facing);
                 reload=5;
             }
@@ -61,7 +61,7 @@ namespace crosstown {
 
             if(visible==false) return;
 
-            where = new Vector2((int)(x*8), (int)(y*8));
+            where = new Vector2(x*8, y*8);
             origin = new Vector2(4,4);
             c=sprite_color(color);
 
@@ -76,21 +76,21 @@ namespace crosstown {
 
                 // The victory pose uses column 16, and clearing halfstep removes the half-cell
                 // offset.
-                if(victory==true) {
+                if(victory) {
                     r = new Rectangle(16,0,8,8);
                     r2 = new Rectangle(16,8,8,8);
                     halfstep=false;
                 }
                 else {
-                    if(superspeed==true==true) {
-                        r = new Rectangle((superstep==true ? 8 : 0), 0, 8, 8);
-                        r2 = new Rectangle((superstep==true ? 8 : 0), 8, 8, 8);
+                    if(superspeed) {
+                        r = new Rectangle((superstep ? 8 : 0), 0, 8, 8);
+                        r2 = new Rectangle((superstep ? 8 : 0), 8, 8, 8);
                         // Clearing halfstep keeps superspeed frames from being shifted by 4 px.
                         halfstep=false;
                     }
                     else {
-                        r = new Rectangle((halfstep==true ? 8 : 0), 0, 8, 8);
-                        r2 = new Rectangle((halfstep==true ? 8 : 0), 8, 8, 8);
+                        r = new Rectangle((halfstep ? 8 : 0), 0, 8, 8);
+                        r2 = new Rectangle((halfstep ? 8 : 0), 8, 8, 8);
                     }
                 }
 
@@ -101,12 +101,12 @@ namespace crosstown {
                     case 1 :
                         // A halfstep draws the sprite half a cell ahead, e.g. x=3 draws at 28
                         // instead of 24.
-                        if(halfstep==true) where+=new Vector2(4,0);
+                        if(halfstep) where+=new Vector2(4,0);
                         spriteBatch.Draw(tex, where, r,c2);
                         spriteBatch.Draw(tex, where, r2,c); //under
                         break;
                     case 3:
-                        if(halfstep==true) where-=new Vector2(4,0);
+                        if(halfstep) where-=new Vector2(4,0);
                         // Adding origin to the position and pivoting on origin flips the sprite
                         // within its own 8x8 cell.
                         spriteBatch.Draw(tex, where + origin, r, c2, 0f, origin, Vector2.One, SpriteEffects.FlipHorizontally, 0f);
@@ -118,21 +118,21 @@ namespace crosstown {
               
                 tex=parent.monsters_tex;
 
-                if(superspeed==true==true) {
+                if(superspeed) {
                     // The monster row is 8*type, e.g. type 2 reads from y=16.
-                    r = new Rectangle((superstep==true ? 8 : 0), 8*type, 8, 8);
+                    r = new Rectangle((superstep ? 8 : 0), 8*type, 8, 8);
                     halfstep=false;
                 }
-                else r = new Rectangle((halfstep==true ? 8 : 0), 8*type, 8, 8);
+                else r = new Rectangle((halfstep ? 8 : 0), 8*type, 8, 8);
 
                 switch(facing)
                 {
                     case 1 :
-                        if(halfstep==true) where+=new Vector2(4,0);
+                        if(halfstep) where+=new Vector2(4,0);
                         spriteBatch.Draw(tex, where, r, c);
                         break;
                     case 3:
-                        if(halfstep==true) where-=new Vector2(4,0);
+                        if(halfstep) where-=new Vector2(4,0);
                         spriteBatch.Draw(tex, where + origin, r, c, 0f, origin, Vector2.One, SpriteEffects.FlipHorizontally, 0f);
                         break;
                 }

@@ -37,8 +37,8 @@ namespace crosstown
                 piece[i].Z = parent.random.Next(3) + 1;
                 piece[i].W = parent.random.Next(360);
                 // Z is multiplied by life here, so life must be set before this loop.
-                piece[i].X += pol2cart((int)piece[i].W, (int)piece[i].Z * life).X;
-                piece[i].Y += pol2cart((int)piece[i].W, (int)piece[i].Z * life).Y;
+                piece[i].X += pol2cart(piece[i].W, piece[i].Z * life).X;
+                piece[i].Y += pol2cart(piece[i].W, piece[i].Z * life).Y;
             }
             parent.implode_sfx.cue();
         }
@@ -54,8 +54,8 @@ namespace crosstown
             if (halfstep) { return; }
             for (int i = 0; i < 100; i++)
             {
-                piece[i].X -= pol2cart((int)piece[i].W, (int)piece[i].Z).X;
-                piece[i].Y -= pol2cart((int)piece[i].W, (int)piece[i].Z).Y;
+                piece[i].X -= pol2cart(piece[i].W, piece[i].Z).X;
+                piece[i].Y -= pol2cart(piece[i].W, piece[i].Z).Y;
             }
             life--;
             if (life == 0)

@@ -667,10 +667,10 @@ namespace crosstown
 
         private void draw_piggy_win(SpriteBatch spriteBatch, Texture2D tex)
         {
-            Rectangle srect = new Rectangle(0, (int)constants_class.side_length * type,
-                (int)constants_class.side_length, (int)constants_class.side_length);
+            Rectangle srect = new Rectangle(0, BLOCKSIZE * type,
+                BLOCKSIZE, BLOCKSIZE);
             // The grid is drawn three tiles in from the screen edge.
-            Vector2 v = new Vector2(((x + 3) * constants_class.side_length), ((y + 3) * constants_class.side_length));
+            Vector2 v = new Vector2(((x + 3) * BLOCKSIZE), ((y + 3) * BLOCKSIZE));
             halfstep = false;
             facing = 1;
             for (int i = 0; i < 4; i++) {
@@ -693,39 +693,39 @@ namespace crosstown
                 {
                     // Superspeed sprites pick their animation frame from superstep and are never
                     // drawn at a half-tile offset.
-                    srect = new Rectangle(superstep ? (int)constants_class.side_length : (int)0, (int)constants_class.side_length * type, (int)constants_class.side_length, (int)constants_class.side_length);
+                    srect = new Rectangle(superstep ? BLOCKSIZE : 0, BLOCKSIZE * type, BLOCKSIZE, BLOCKSIZE);
                     halfstep = false;
                 }
                 else
-                    srect = new Rectangle(halfstep ? (int)constants_class.side_length : (int)0, (int)constants_class.side_length * type, (int)constants_class.side_length, (int)constants_class.side_length);
-                Vector2 v = new Vector2(((x + 3) * constants_class.side_length), ((y + 3) * constants_class.side_length));
+                    srect = new Rectangle(halfstep ? BLOCKSIZE : 0, BLOCKSIZE * type, BLOCKSIZE, BLOCKSIZE);
+                Vector2 v = new Vector2(((x + 3) * BLOCKSIZE), ((y + 3) * BLOCKSIZE));
                 // Rotations and flips pivot on the tile centre, so the draw position is shifted by
                 // the same origin.
-                Vector2 origin = new Vector2(constants_class.side_length / 2, constants_class.side_length / 2);
+                Vector2 origin = new Vector2(BLOCKSIZE / 2, BLOCKSIZE / 2);
                 Color c = sprite_color(color);
                 switch (facing) {
                     case 1:
                         // right
                         if (halfstep)
-                            v += new Vector2(constants_class.side_length / 2, 0);
+                            v += new Vector2(BLOCKSIZE / 2, 0);
                         spriteBatch.Draw(tex, v, srect, c);
                         break;
                     case 2:
                         // down
                         if (halfstep)
-                            v += new Vector2(0, constants_class.side_length / 2);
+                            v += new Vector2(0, BLOCKSIZE / 2);
                         spriteBatch.Draw(tex, v + origin, srect, c, ((float)Math.PI / 2), origin, new Vector2(1, 1), SpriteEffects.None, 0);
                         break;
                     case 3:
                         // left
                         if (halfstep)
-                            v -= new Vector2(constants_class.side_length / 2, 0);
+                            v -= new Vector2(BLOCKSIZE / 2, 0);
                         spriteBatch.Draw(tex, v + origin, srect, c, 0, origin, new Vector2(1, 1), SpriteEffects.FlipHorizontally, 0);
                         break;
                     case 4:
                         // up
                         if (halfstep)
-                            v -= new Vector2(0, constants_class.side_length / 2);
+                            v -= new Vector2(0, BLOCKSIZE / 2);
                         spriteBatch.Draw(tex, v + origin, srect, c, -((float)Math.PI / 2), origin, new Vector2(1, 1), SpriteEffects.None, 0);
                         break;
                 }

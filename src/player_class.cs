@@ -11,8 +11,8 @@ namespace crosstown
 {
     public class player_class : sprite_class
     {
-        public Boolean active;
-        private Boolean shooting;
+        public bool active;
+        private bool shooting;
         public int score;
         public int lives;
         public int grace;
@@ -85,7 +85,7 @@ namespace crosstown
         {
             GamePadState gamePad = GamePad.GetState((PlayerIndex)(color-1));
             KeyboardState keyboard = Keyboard.GetState();
-            Boolean usedPowerup = false;
+            bool usedPowerup = false;
             if (gamePad.Buttons.A == ButtonState.Pressed) { shooting = true; }
             else if (keyboard.IsKeyDown(Keys.Z)) { shooting = true; }
             else { shooting = false; }
@@ -173,7 +173,7 @@ namespace crosstown
             // Vibration is applied before the early returns so that rumble keeps updating for dead
             // or inactive players.
             this.set_vibration();
-            Int32 controls;
+            int controls;
             if (!active) { inactive_move();return; }
             if (!visible) { rvibe = 0; return; }
             lvibe = 0;
@@ -255,7 +255,7 @@ namespace crosstown
             {
                 // Reverses the -color owner encoding. A bullet from player index p is worth 100
                 // points to p unless it hits its own shooter.
-                Int32 pColor = -attacker.type - 1;
+                int pColor = -attacker.type - 1;
                 if (pColor != color - 1)
                 {
                     parent.player[pColor].score += 100;

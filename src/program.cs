@@ -42,7 +42,6 @@ namespace crosstown
 
 			public const int PLAY_WIDTH = ARRAYSIZE;
 			public const int PLAY_HEIGHT = ARRAYSIZE;
-			public const int side_length = BLOCKSIZE;
 
 			public const int FACE_RIGHT = 1;
 			public const int FACE_DOWN = 2;
