@@ -856,9 +856,9 @@ namespace crosstown
 			if (gameover) return;
 			reaper_timer--;
 			if (reaper_timer > 0) return;
-			// When the timer runs out a reaper (type 18 plus one) is imploded in colour 6 and the
+			// When the timer runs out a reaper (its type plus one) is imploded in colour 6 and the
 			// countdown restarts; clear_reapers resets it too.
-			new_implosion(19, 6);
+			new_implosion((int)monster_enum.reaper + 1, 6);
 			reaper_timer = REAPER_TIMER_MAX;
 			reaper_deployed_sfx.cue();
 		}

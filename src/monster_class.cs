@@ -26,21 +26,21 @@ namespace crosstown
             follower = this;
             halfstep = false;
             visible = true;
-            if (type == 4)
+            if (type == (int)constants_class.monster_enum.dweeb_hive)
                 facing = 1;
             else
                 facing = parent.random.Next(4) + 1;
-            powerdrill = (type == 2 ||
+            powerdrill = (type == (int)constants_class.monster_enum.dogdozer ||
                 type == (int)constants_class.monster_enum.cobrapede);
-            superspeed = (type == 3 ||
-                type == 4);
+            superspeed = (type == (int)constants_class.monster_enum.tallephant ||
+                type == (int)constants_class.monster_enum.dweeb_hive);
             parent.monster_sfx[t].cue();
         }
 
         private bool attack()
         {
             int p;
-            if (type == 6 && visible)
+            if (type == (int)constants_class.monster_enum.splood && visible)
                 return false;
 
             // occupied() returns 0 for an empty tile, a negative value -(i+1) for player i, and a
@@ -49,8 +49,8 @@ namespace crosstown
             if (p == 0)
                 return false;
             if (p < 0) {
-                if (parent.player[-p - 1].color == color || type == 0 ||
-                    type == 7)
+                if (parent.player[-p - 1].color == color || type == (int)constants_class.monster_enum.neener ||
+                    type == (int)constants_class.monster_enum.gronk)
                     return false;
                 parent.player[-p - 1].hurt(this);
             } else {
@@ -68,14 +68,14 @@ namespace crosstown
                     }
                     return false;
                 }
-                // Type 18, piggy2 and cobrapede heads are never harmed by ordinary contact
+                // Reapers, piggy2 and cobrapede heads are never harmed by ordinary contact
                 // attacks.
-                if (m == 18 ||
+                if (m == (int)constants_class.monster_enum.reaper ||
                     m == (int)constants_class.monster_enum.piggy2 ||
                     m == (int)constants_class.monster_enum.cobrapede)
                     return false;
-                if (type == 0) return false;
-                if (type == 17 && m == 4)
+                if (type == (int)constants_class.monster_enum.neener) return false;
+                if (type == (int)constants_class.monster_enum.dweeb && m == (int)constants_class.monster_enum.dweeb_hive)
                     return false;
                 parent.monster[p - 1].hurt(this);
             }
@@ -97,8 +97,8 @@ namespace crosstown
                     superstep = !superstep;
                 else
                     halfstep = !halfstep;
-                // Type 10 leaves a block of value 4 on each tile it leaves.
-                if (type == 10)
+                // A cemanx leaves a block of value 4 on each tile it leaves.
+                if (type == (int)constants_class.monster_enum.cemanx)
                     parent.blocks[x, y] = 4;
                 move2(facing);
                 loop_around();
@@ -214,7 +214,7 @@ namespace crosstown
             for (int i = 0; i < 200; i++) {
                 if (!parent.monster[i].visible || parent.monster[i] == this)
                     continue;
-                if (parent.monster[i].type == 18 ||
+                if (parent.monster[i].type == (int)constants_class.monster_enum.reaper ||
                     parent.monster[i].type == (int)constants_class.monster_enum.segment)
                     continue;
                 dif = Math.Abs(x - parent.monster[i].x) + Math.Abs(y - parent.monster[i].y);
@@ -422,7 +422,7 @@ namespace crosstown
             if (!r) {
                 for (int i = 0; i < 200; i++) {
                     s = parent.monster[i];
-                    if (can_see(s) && s.type != (int)constants_class.monster_enum.segment && s.type != 18 && (get_dir(s) != opposite_dir(facing))) {
+                    if (can_see(s) && s.type != (int)constants_class.monster_enum.segment && s.type != (int)constants_class.monster_enum.reaper && (get_dir(s) != opposite_dir(facing))) {
                         pursue(s);
                         r = true;
                         break;
@@ -461,20 +461,20 @@ namespace crosstown
             // by it.
             if (parent.piggy1.hit_check(x, y)) hurt(parent.piggy1);
 
-            // Type 4 only spawns type 17 at its own tile and never moves; its long 100-tick pause
-            // sets the spawn rate.
-            if (type == 4) {
+            // A dweeb hive only spawns dweebs at its own tile and never moves; its long 100-tick
+            // pause sets the spawn rate.
+            if (type == (int)constants_class.monster_enum.dweeb_hive) {
                 // lay an egg
-                parent.new_monster(x, y, 17, color);
+                parent.new_monster(x, y, (int)constants_class.monster_enum.dweeb, color);
                 superstep = !superstep;
                 reload = 100;
                 return;
             }
             if (attack()) {
                 // attack adjacent tile...
-                if (type == 17)
+                if (type == (int)constants_class.monster_enum.dweeb)
                     hurt(this);
-                else if (type == 13) {
+                else if (type == (int)constants_class.monster_enum.umbrellaman) {
                     // Cycles colour 1 to 4: 4 becomes 1, 2 becomes 3.
                     color = (color % 4) + 1;
                     halfstep = false;
@@ -597,17 +597,17 @@ namespace crosstown
         public void hurt(sprite_class attacker)
         {
             // Bounce rules are checked before the qreds shield, so a bounced shot never uses up a
-            // qred. A negative attacker type is treated as a bullet; type 5 bounces only when the
-            // shot travels the same way it faces, i.e. it was hit from behind.
-            if ((type == 5) && (attacker.type < 0) && (facing == attacker.facing)) {
+            // qred. A negative attacker type is treated as a bullet; a bounceback bounces only when
+            // the shot travels the same way it faces, i.e. it was hit from behind.
+            if ((type == (int)constants_class.monster_enum.bounceback) && (attacker.type < 0) && (facing == attacker.facing)) {
                 bounce_bullet(attacker.facing);
                 return;
             }
-            if ((type == 7) && (attacker.type < 0)) {
+            if ((type == (int)constants_class.monster_enum.gronk) && (attacker.type < 0)) {
                 bounce_bullet(attacker.facing);
                 return;
             }
-            if ((type == 18) && (attacker != this)) {
+            if ((type == (int)constants_class.monster_enum.reaper) && (attacker != this)) {
                 parent.drill_sfx.cue();
                 return;
             }
@@ -651,7 +651,7 @@ namespace crosstown
                 visible = false;
                 // halfstep is cleared before the death burst, so wallcheck tests from the whole
                 // tile the monster occupies.
-                if (type == 6) {
+                if (type == (int)constants_class.monster_enum.splood) {
                     halfstep = false;
                     for (int i = 1; i < 5; i++) {
                         if (wallcheck(i))

@@ -71,8 +71,8 @@ namespace crosstown
         if(parent.qred[i].x == x && parent.qred[i].y == y &&
           parent.qred[i].visible == true )
       {
-        // Types 7, 18 and 12 never collect; they leave the qred in place.
-        if(type == 7 || type == 18 || type == 12)
+        // Gronks, reapers and zooks never collect; they leave the qred in place.
+        if(type == (int)monster_enum.gronk || type == (int)monster_enum.reaper || type == (int)monster_enum.zook)
         {
           return;
         }
@@ -138,8 +138,8 @@ namespace crosstown
       // Mid-step, a sprite cannot turn; true here means the way is clear.
       if( halfstep && facing != d ) return false;
 
-      // Type 12 passes through everything.
-      if(type == 12) return true;
+      // A zook passes through everything.
+      if(type == (int)monster_enum.zook) return true;
 
       switch( d )
       {
