@@ -49,7 +49,7 @@ namespace crosstown
         public void hit_check()
         {
             int i;
-            for(i=0;i<200;i++)
+            for(i=0;i<MAX_MONSTERS;i++)
             {
                 if (!parent.monster[i].visible){continue;}
                 if (parent.monster[i].x == x && parent.monster[i].y == y)
@@ -59,7 +59,7 @@ namespace crosstown
                     return;
                 }
             }
-            for(i=0;i<1000;i++)
+            for(i=0;i<MAX_BULLETS;i++)
             {
                // Skips itself so a bullet never collides with its own entry in the shared array.
                if (parent.bullet[i] == this || !parent.bullet[i].visible){continue;}
@@ -73,7 +73,7 @@ namespace crosstown
                    return;
                }
             }
-            for(i=0;i<4;i++)
+            for(i=0;i<MAX_PLAYERS;i++)
             {
                 if (!parent.player[i].visible){continue;}
                 if (parent.player[i].x == x && parent.player[i].y == y)

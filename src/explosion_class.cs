@@ -11,7 +11,7 @@ namespace crosstown
     public class explosion_class : sprite_class
     {
         private int life;
-        private Vector4[] piece = new Vector4[100];
+        private Vector4[] piece = new Vector4[NUM_EXPLOSION_PIECES];
         public explosion_class(maingame_class p)
         {
             parent = p;
@@ -24,7 +24,7 @@ namespace crosstown
         /// </summary>
         public void start(int x, int y, int t)
         {
-            for (int i=0;i<100;i++)
+            for (int i=0;i<NUM_EXPLOSION_PIECES;i++)
             {
                 piece[i].X = x*8 + 4 + 24;
                 piece[i].Y = y*8 + 4 + 24;
@@ -41,7 +41,7 @@ namespace crosstown
                 }
                 else
                 {
-                    life = 20;
+                    life = MAX_EXPLOSION_LIFE;
                     if (t == 5) {parent.wallbreak_sfx.cue();}
                     else {parent.explode_sfx.cue();}
                 }
@@ -55,7 +55,7 @@ namespace crosstown
         public void move()
         {
             if (!visible) { return;}
-            for (int i=0;i<100;i++)
+            for (int i=0;i<NUM_EXPLOSION_PIECES;i++)
             {
                 piece[i].X += pol2cart(piece[i].W,piece[i].Z).X;
                 piece[i].Y += pol2cart(piece[i].W,piece[i].Z).Y;
@@ -78,7 +78,7 @@ namespace crosstown
         {
             if (!visible) { return;}
             Color c;
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < NUM_EXPLOSION_PIECES; i++)
             {
                 Rectangle rect = new Rectangle((int)piece[i].X-1, (int)piece[i].Y-1, 2, 2);
                 // Colour values below 1 flicker randomly among colours 1..4 on every draw.

@@ -6,7 +6,7 @@ namespace crosstown {
         /// <summary>
         /// X,Y is the pixel position, Z is the speed (1 to 3) and W is the angle (0 to 359).
         /// </summary>
-        Vector4[] piece = new Vector4[100];
+        Vector4[] piece = new Vector4[NUM_EXPLOSION_PIECES];
         int life;
 
 
@@ -18,13 +18,13 @@ namespace crosstown {
         public void start(int xx, int yy,int c) {
             x=xx;
             y=yy;
-            life=20;
+            life=MAX_EXPLOSION_LIFE;
             visible=true;
             color=c;
 
             // Pieces start at a radius of Z*life (20 to 60 px) from the cell centre and move
             // inward by Z per step, so they converge after 20 steps.
-            for(int i=0;i<100;i++) {
+            for(int i=0;i<NUM_EXPLOSION_PIECES;i++) {
                 piece[i].X=x*8+4;
                 piece[i].Y=y*8+4;
                 piece[i].Z=parent.random.Next(3)+1;
@@ -43,7 +43,7 @@ namespace crosstown {
             halfstep=!halfstep;
             if(halfstep==false) return;
 
-            for(int i=0;i<100;i++) {
+            for(int i=0;i<NUM_EXPLOSION_PIECES;i++) {
                 piece[i].X -=pol2cart(piece[i].W,piece[i].Z).X;
                 piece[i].Y -=pol2cart(piece[i].W,piece[i].Z).Y;
             }
@@ -60,7 +60,7 @@ namespace crosstown {
 
             if(visible==false) return;
 
-            for(int i=0;i<100;i++) {
+            for(int i=0;i<NUM_EXPLOSION_PIECES;i++) {
                 r=new Rectangle((int)piece[i].X-1, (int)piece[i].Y-1, 2, 2);
                 // Color 0 picks a new random color for each piece on every frame.
                 if(color==0) c=sprite_color(parent.random.Next(4)+1);

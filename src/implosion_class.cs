@@ -11,7 +11,7 @@ namespace crosstown
     public class implosion_class : sprite_class
     {
         private int life;
-        private Vector4[] piece = new Vector4[100];
+        private Vector4[] piece = new Vector4[NUM_EXPLOSION_PIECES];
         public implosion_class(maingame_class p)
         {
             parent = p;
@@ -26,11 +26,11 @@ namespace crosstown
         {
             x = xx;
             y = yy;
-            life = 20;
+            life = MAX_EXPLOSION_LIFE;
             visible = true;
             type = t;
             color = c;
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < NUM_EXPLOSION_PIECES; i++)
             {
                 piece[i].X = x * 8 + 4 + 24;
                 piece[i].Y = y * 8 + 4 + 24;
@@ -52,7 +52,7 @@ namespace crosstown
             if (!visible) { return; }
             halfstep = !halfstep;
             if (halfstep) { return; }
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < NUM_EXPLOSION_PIECES; i++)
             {
                 piece[i].X -= pol2cart(piece[i].W, piece[i].Z).X;
                 piece[i].Y -= pol2cart(piece[i].W, piece[i].Z).Y;
@@ -76,7 +76,7 @@ namespace crosstown
         {
             if (!visible){return;}
             Color c;
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < NUM_EXPLOSION_PIECES; i++)
             {
                 Rectangle rect = new Rectangle((int)piece[i].X-1, (int)piece[i].Y-1, 2, 2);
                 if (type == 0) { c = base.sprite_color(parent.random.Next(4) + 1); }

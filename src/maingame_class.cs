@@ -43,37 +43,37 @@ namespace crosstown
 		public sfx_class wallbreak_sfx;
 		public sfx_class reaper_deployed_sfx;
 
-		public sfx_class[] monster_sfx = new sfx_class[20];
+		public sfx_class[] monster_sfx = new sfx_class[NUM_MONSTER_TYPES];
 		public sfx_class greetings_sfx;
 		public sfx_class win1_sfx;
 		public sfx_class win2_sfx;
-		public sfx_class[] powerup_sfx = new sfx_class[3];
+		public sfx_class[] powerup_sfx = new sfx_class[NUM_POWERUP_TYPES];
 
 		public Song music;
 
 		// other game data
 		public textscreen_class textscreen;
-		public int[,] blocks = new int[21, 21];
-		public bool[,] drilled = new bool[21, 21];
+		public int[,] blocks = new int[ARRAYSIZE, ARRAYSIZE];
+		public bool[,] drilled = new bool[ARRAYSIZE, ARRAYSIZE];
 
 		public int num_players;
-		public player_class[] player = new player_class[4];
+		public player_class[] player = new player_class[MAX_PLAYERS];
 		
 		public bool new_level;
 
-		public explosion_class[] explosion = new explosion_class[1000];
-		public implosion_class[] implosion = new implosion_class[1000];
+		public explosion_class[] explosion = new explosion_class[MAX_EXPLOSIONS];
+		public implosion_class[] implosion = new implosion_class[MAX_EXPLOSIONS];
 
-		public bullet_class[] bullet = new bullet_class[1000];
+		public bullet_class[] bullet = new bullet_class[MAX_BULLETS];
 
-		public monster_class[] monster = new monster_class[200];
+		public monster_class[] monster = new monster_class[MAX_MONSTERS];
 		private int reaper_timer;
 		private int monster_timer;
 		public int next_monster_color;
 
 		public int bossfight;
 
-		public qred_class[] qred = new qred_class[13];
+		public qred_class[] qred = new qred_class[MAX_QREDS];
 
 		public int max_qreds_onscreen;
 
@@ -93,11 +93,11 @@ namespace crosstown
 		public RenderTarget2D screen;
 
 		// input
-		public bool[] pause_pressed = new bool[4];
-		public bool[] advance_pressed = new bool[4];
+		public bool[] pause_pressed = new bool[MAX_PLAYERS];
+		public bool[] advance_pressed = new bool[MAX_PLAYERS];
 
 		// monster variables
-		public int[] monster_points = new int[20];
+		public int[] monster_points = new int[NUM_MONSTER_TYPES];
 		public List<monster_enum>[] monster_list = new List<monster_enum>[40];
 		bool can_join;
 
@@ -128,32 +128,32 @@ namespace crosstown
 				level_skippable[n] = false;
 
 			// init players
-			for (int n = 0; n < 4; ++n)
+			for (int n = 0; n < MAX_PLAYERS; ++n)
 			{
 				player[n] = new player_class(this, n);
 			}
 
 			// init monsters
-			for (int n = 0; n < 200; ++n)
+			for (int n = 0; n < MAX_MONSTERS; ++n)
 			{
 				monster[n] = new monster_class(this);
 			}
 
 			// init explosions
-			for (int n = 0; n < 1000; ++n)
+			for (int n = 0; n < MAX_EXPLOSIONS; ++n)
 			{
 				explosion[n] = new explosion_class(this);
                 implosion[n] = new implosion_class(this);
 			}
 
 			// init bullets
-			for (int n = 0; n < 1000; ++n)
+			for (int n = 0; n < MAX_BULLETS; ++n)
 			{
 				bullet[n] = new bullet_class(this);
 			}
 
 			// init qreds
-			for (int n = 0; n < 13; ++n)
+			for (int n = 0; n < MAX_QREDS; ++n)
 			{
 				qred[n] = new qred_class(this);
 			}
@@ -168,7 +168,7 @@ namespace crosstown
 
 			piggy1 = new piggy1_class(this);
 
-			for (int n = 0; n < 15; ++n)
+			for (int n = 0; n < NUM_USABLE_MONSTERS; ++n)
 				endless_monsters.Add((monster_enum)n);
 		}
 
@@ -665,7 +665,7 @@ namespace crosstown
 
 			winner = 0;
 
-			for (x = 0; x < 4; ++x)
+			for (x = 0; x < MAX_PLAYERS; ++x)
 			{
 				if (player[x].active)
 					implode_player(x);
@@ -690,12 +690,12 @@ namespace crosstown
 		{
 			// find an open slot in explosion
 			int n;
-			for (n = 0; n < 1000; n++)
+			for (n = 0; n < MAX_EXPLOSIONS; n++)
 			{
 				if (!explosion[n].visible)
 					break;
 			}
-			if (n == 1000) return; // return if not found
+			if (n == MAX_EXPLOSIONS) return; // return if not found
 			explosion[n].start(x, y, t);
 		}
 
@@ -703,12 +703,12 @@ namespace crosstown
 		{
 			// find an open slot in implosion
 			int n;
-			for (n = 0; n < 1000; n++)
+			for (n = 0; n < MAX_EXPLOSIONS; n++)
 			{
 				if (!implosion[n].visible)
 					break;
 			}
-			if (n == 1000) return; // return if not found
+			if (n == MAX_EXPLOSIONS) return; // return if not found
 			implosion[n].start(x, y, t, c);
 		}
 
@@ -732,10 +732,10 @@ namespace crosstown
 					x = random.Next(15) + 3;
 					y = random.Next(15) + 3;
 					restart = false;
-					for (int n = 0; n < 13; ++n)
+					for (int n = 0; n < MAX_QREDS; ++n)
 						if(qred[n].visible && qred[n].x == x && qred[n].y == y)
 							restart = true;
-					for (int n = 0; n < 1000; ++n)
+					for (int n = 0; n < MAX_EXPLOSIONS; ++n)
 						if (implosion[n].visible && implosion[n].x == x && implosion[n].y == y)
 							restart = true;
 					if (blocks[x, y] > 0 || piggy1.hit_check(x,y))
@@ -756,12 +756,12 @@ namespace crosstown
 
 			// find an open slot in bullet
 			int n;
-			for (n = 0; n < 1000; n++)
+			for (n = 0; n < MAX_BULLETS; n++)
 			{
 				if (!bullet[n].visible)
 					break;
 			}
-			if (n == 1000) return; // return if not found
+			if (n == MAX_BULLETS) return; // return if not found
 			bullet[n].start(x, y, f, o);
 		}
 
@@ -775,12 +775,12 @@ namespace crosstown
 		{
 			// find an open slot in monster
 			int n;
-			for (n = 0; n < 200; n++)
+			for (n = 0; n < MAX_MONSTERS; n++)
 			{
 				if (!monster[n].visible)
 					break;
 			}
-			if (n == 200) return; // return if not found
+			if (n == MAX_MONSTERS) return; // return if not found
 			monster[n].start(x, y, t, c);
 			// A monster spawned inside a wall clears that block so it is not stuck.
 			if(blocks[x,y] > 0)
@@ -791,12 +791,12 @@ namespace crosstown
 		{
 			// find an open slot in qred
 			int n;
-			for (n = 0; n < 13; n++)
+			for (n = 0; n < MAX_QREDS; n++)
 			{
 				if (!qred[n].visible)
 					break;
 			}
-			if (n == 13) return; // return if not found
+			if (n == MAX_QREDS) return; // return if not found
 			qred[n].start(x, y);
 		}
 
@@ -865,7 +865,7 @@ namespace crosstown
 
 		public void clear_reapers()
 		{
-			for (int n = 0; n < 200; ++n)
+			for (int n = 0; n < MAX_MONSTERS; ++n)
 				if (monster[n].type == (int)monster_enum.reaper && monster[n].visible)
 					monster[n].hurt(monster[n]);
 			reaper_timer = REAPER_TIMER_MAX;
@@ -886,9 +886,9 @@ namespace crosstown
 			reaper_deployed_sfx.play();
 			win1_sfx.play();
 			win2_sfx.play();
-			for (int n = 0; n < 20; ++n)
+			for (int n = 0; n < NUM_MONSTER_TYPES; ++n)
 				monster_sfx[n].play();
-			for (int n = 0; n < 3; ++n)
+			for (int n = 0; n < NUM_POWERUP_TYPES; ++n)
 				powerup_sfx[n].play();
 		}
 
@@ -903,7 +903,7 @@ namespace crosstown
 				player[winner - 1].move();
 			}
 			else
-				for (n = 0; n < 4; ++n)
+				for (n = 0; n < MAX_PLAYERS; ++n)
 				{
 					// Four gems wins the level and gives 100 points.
 					if (player[n].qreds == 4)
@@ -924,7 +924,7 @@ namespace crosstown
 				monster[winner - 1].move();
 			}
 			else
-				for (n = 0; n < 200; ++n)
+				for (n = 0; n < MAX_MONSTERS; ++n)
 				{
 					if (monster[n].type == (int)monster_enum.piggy2 && monster[n].qreds == 4)
 					{
@@ -943,26 +943,26 @@ namespace crosstown
 		public void next_level()
 		{
 			int n;
-			for (n = 0; n < 4; ++n)
+			for (n = 0; n < MAX_PLAYERS; ++n)
 			{
 				player[n].visible = false;
 				player[n].qreds = 0;
 			}
-			for (n = 0; n < 200; ++n)
+			for (n = 0; n < MAX_MONSTERS; ++n)
 			{
 				monster[n].visible = false;
 				monster[n].qreds = 0;
 			}
-			for (n = 0; n < 1000; ++n)
+			for (n = 0; n < MAX_EXPLOSIONS; ++n)
 			{
 				explosion[n].visible = false;
 				implosion[n].visible = false;
 			}
-			for (n = 0; n < 1000; ++n)
+			for (n = 0; n < MAX_BULLETS; ++n)
 			{
 				bullet[n].visible = false;
 			}
-			for (n = 0; n < 13; ++n)
+			for (n = 0; n < MAX_QREDS; ++n)
 			{
 				qred[n].visible = false;
 			}
@@ -1000,7 +1000,7 @@ namespace crosstown
 
 			bool restart_level = false;
 
-			for(int n = 0; n < 4; ++n)
+			for(int n = 0; n < MAX_PLAYERS; ++n)
 			{
 				if(!player[n].active)
 				{
@@ -1039,7 +1039,7 @@ namespace crosstown
 
 		public void return_to_title()
 		{
-			for (int n = 0; n < 4; ++n)
+			for (int n = 0; n < MAX_PLAYERS; ++n)
 				player[n].reset();
 			gameover = false;
             started = false;
@@ -1057,7 +1057,7 @@ namespace crosstown
 			// game first becomes over.
 			bool gameover = true;
 			num_players = 0;
-			for (int n = 0; n < 4; ++n)
+			for (int n = 0; n < MAX_PLAYERS; ++n)
 			{
 				if (player[n].active)
 				{
@@ -1077,7 +1077,7 @@ namespace crosstown
 			if (!(paused || gameover)) return;
 			quit = false;
 
-			for (int n = 0; n < 4; ++n)
+			for (int n = 0; n < MAX_PLAYERS; ++n)
 			{
 				if (GamePad.GetState((PlayerIndex)n).Buttons.Back == ButtonState.Pressed)
 					quit = true;
@@ -1093,7 +1093,7 @@ namespace crosstown
 		public void pause_check()
 		{
 			bool pause = false;
-			for (int n = 0; n < 4; ++n)
+			for (int n = 0; n < MAX_PLAYERS; ++n)
 			{
 
 				if (paused)
@@ -1164,30 +1164,30 @@ namespace crosstown
 						break;
 				}
 
-				for (n = 0; n < 1000; ++n)
+				for (n = 0; n < MAX_EXPLOSIONS; ++n)
 				{
 					explosion[n].move();
 					implosion[n].move();
 				}
 
-				for (n = 0; n < 13; ++n)
+				for (n = 0; n < MAX_QREDS; ++n)
 				{
 					qred[n].shine();
 				}
 
 				if (winner == 0)
 				{
-					for (n = 0; n < 4; ++n)
+					for (n = 0; n < MAX_PLAYERS; ++n)
 					{
 						player[n].move();
 					}
 
-					for (n = 0; n < 200; ++n)
+					for (n = 0; n < MAX_MONSTERS; ++n)
 					{
 						monster[n].move();
 					}
 
-					for (n = 0; n < 1000; ++n)
+					for (n = 0; n < MAX_BULLETS; ++n)
 					{
 						bullet[n].move();
 					}
@@ -1392,7 +1392,7 @@ namespace crosstown
 				Color.White);
 
 			// draw each player's hud
-			for (int n = 0; n < 4; ++n)
+			for (int n = 0; n < MAX_PLAYERS; ++n)
 			{
 				draw_player_hud(spriteBatch, n);
 			}
@@ -1477,25 +1477,25 @@ namespace crosstown
 				piggy1.draw(spriteBatch, pixel_tex, piggy1_tex);
 			}
 			
-			for (n = 0; n < 4; ++n)
+			for (n = 0; n < MAX_PLAYERS; ++n)
 			{
 				player[n].draw(spriteBatch);
 				draw_shield(spriteBatch, player[n]);
 			}
-			for (n = 0; n < 200; ++n)
+			for (n = 0; n < MAX_MONSTERS; ++n)
 			{
 				monster[n].draw(spriteBatch, monsters_tex);
 				draw_shield(spriteBatch, monster[n]);
 			}
-			for (n = 0; n < 1000; ++n)
+			for (n = 0; n < MAX_BULLETS; ++n)
 			{
 				bullet[n].draw(spriteBatch, pixel_tex);
 			}
-			for (n = 0; n < 13; ++n)
+			for (n = 0; n < MAX_QREDS; ++n)
 			{
 				qred[n].draw(spriteBatch, qred_tex);
 			}
-			for (n = 0; n < 1000; ++n)
+			for (n = 0; n < MAX_EXPLOSIONS; ++n)
 			{
 				explosion[n].draw(spriteBatch, pixel_tex);
 				implosion[n].draw(spriteBatch, pixel_tex);

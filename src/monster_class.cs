@@ -119,7 +119,7 @@ namespace crosstown
             int n = 42;
             int dif;
             int w = -1;
-            for (int i = 0; i < 13; i++) {
+            for (int i = 0; i < MAX_QREDS; i++) {
                 if (!parent.qred[i].visible)
                     continue;
                 dif = Math.Abs(x - parent.qred[i].x) + Math.Abs(y - parent.qred[i].y);
@@ -168,7 +168,7 @@ namespace crosstown
             int n = 42;
             int dif;
             int w = -1;
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < MAX_PLAYERS; i++) {
                 if (!parent.player[i].visible)
                     continue;
                 dif = Math.Abs(x - parent.player[i].x) + Math.Abs(y - parent.player[i].y);
@@ -211,7 +211,7 @@ namespace crosstown
             int n = 42;
             int dif;
             int w = -1;
-            for (int i = 0; i < 200; i++) {
+            for (int i = 0; i < MAX_MONSTERS; i++) {
                 if (!parent.monster[i].visible || parent.monster[i] == this)
                     continue;
                 if (parent.monster[i].type == (int)constants_class.monster_enum.reaper ||
@@ -311,7 +311,7 @@ namespace crosstown
 
         private bool pursue_monster_type(constants_class.monster_enum t)
         {
-            for (int i = 0; i < 200; i++) {
+            for (int i = 0; i < MAX_MONSTERS; i++) {
                 if ((parent.monster[i] == this) || (parent.monster[i].type != (int)t))
                     continue;
                 if (can_see(parent.monster[i])) {
@@ -325,7 +325,7 @@ namespace crosstown
 
         private bool flee_monster_type(constants_class.monster_enum t)
         {
-            for (int i = 0; i < 200; i++) {
+            for (int i = 0; i < MAX_MONSTERS; i++) {
                 if ((parent.monster[i] == this) || (parent.monster[i].type != (int)t))
                     continue;
                 if (can_see(parent.monster[i])) {
@@ -340,7 +340,7 @@ namespace crosstown
         private void aggrogator_move()
         {
             bool s = false;
-            for (int i = 0; i < 200; i++) {
+            for (int i = 0; i < MAX_MONSTERS; i++) {
                 if (can_see(parent.monster[i])) {
                     pursue(parent.monster[i]);
                     s = true;
@@ -361,14 +361,14 @@ namespace crosstown
                 s = false;
                 // There is no break, so when several monsters are visible the last one in the
                 // array sets the heading.
-                for (int i = 0; i < 200; i++) {
+                for (int i = 0; i < MAX_MONSTERS; i++) {
                     if (can_see(parent.monster[i])) {
                         pursue(parent.monster[i]);
                         s = true;
                     }
                 }
                 if (!s) {
-                    for (int i = 0; i < 4; i++) {
+                    for (int i = 0; i < MAX_PLAYERS; i++) {
                         // Players of the myzer's own colour are never chased or shot at.
                         if (can_see(parent.player[i]) && (parent.player[i].color != color)) {
                             pursue(parent.player[i]);
@@ -409,7 +409,7 @@ namespace crosstown
         {
             sprite_class s;
             bool r = false;
-            for (int i = 0; i < 13; i++) {
+            for (int i = 0; i < MAX_QREDS; i++) {
                 s = parent.qred[i];
                 // Targets directly behind the head are skipped, so the crawler never reverses into
                 // its own body.
@@ -420,7 +420,7 @@ namespace crosstown
                 }
             }
             if (!r) {
-                for (int i = 0; i < 200; i++) {
+                for (int i = 0; i < MAX_MONSTERS; i++) {
                     s = parent.monster[i];
                     if (can_see(s) && s.type != (int)constants_class.monster_enum.segment && s.type != (int)constants_class.monster_enum.reaper && (get_dir(s) != opposite_dir(facing))) {
                         pursue(s);
@@ -780,11 +780,11 @@ namespace crosstown
         private void attack()
         {
             //well attack everything, lol
-            for (int i=0; i<200; i++) {
+            for (int i=0; i<MAX_MONSTERS; i++) {
                 if (parent.monster[i].visible)
                     parent.monster[i].hurt(this);
             }
-            for (int i=0; i<4; i++) {
+            for (int i=0; i<MAX_PLAYERS; i++) {
                 if (parent.player[i].visible)
                     parent.player[i].hurt(this);
             }

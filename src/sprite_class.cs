@@ -67,7 +67,7 @@ namespace crosstown
     {
       int i;
 
-      for( i = 0; i < 13; i++ ) 
+      for( i = 0; i < MAX_QREDS; i++ ) 
         if(parent.qred[i].x == x && parent.qred[i].y == y &&
           parent.qred[i].visible == true )
       {
@@ -116,13 +116,13 @@ namespace crosstown
           t_y = y;
           break;
       }
-      for( i = 0; i < 200; i++ )
+      for( i = 0; i < MAX_MONSTERS; i++ )
       {
         if( !parent.monster[i].visible ) continue;
         if( parent.monster[i].x == t_x &&
           parent.monster[i].y == t_y ) return i + 1;
       }
-      for( i = 0; i < 4; i++ )
+      for( i = 0; i < MAX_PLAYERS; i++ )
         if( parent.player[i].x == t_x &&
           parent.player[i].y == t_y && parent.player[i].visible ) return -i - 1;
 

@@ -367,7 +367,7 @@ namespace crosstown
       {
         // While Start or Enter/Z is still held from the previous screen, the attract show is not
         // restarted, which stops one press from skipping straight through.
-        for(p_ind = 0; p_ind < 4; p_ind++)
+        for(p_ind = 0; p_ind < MAX_PLAYERS; p_ind++)
           if(GamePad.GetState( (PlayerIndex)p_ind ).Buttons.Start == ButtonState.Pressed)
         return;        
         if(Keyboard.GetState().IsKeyDown( Keys.Enter ) || Keyboard.GetState().IsKeyDown(Keys.Z))
@@ -376,7 +376,7 @@ namespace crosstown
       }
       if(parent.IsActive)
       {
-        for(p_ind = 0; p_ind < 4; p_ind++)
+        for(p_ind = 0; p_ind < MAX_PLAYERS; p_ind++)
           if (GamePad.GetState((PlayerIndex)p_ind).Buttons.Start == ButtonState.Pressed)
           {
             // Holding both shoulder buttons with Start turns on simulated trial mode before going
