@@ -23,7 +23,7 @@ namespace crosstown
     public commissar_logo_class( Game1 p )
     {
       parent = p;
-      screen = new RenderTarget2D( parent.GraphicsDevice, 216, 216, false, SurfaceFormat.Color, DepthFormat.None );
+      screen = new RenderTarget2D( parent.GraphicsDevice, MAINSCREEN_SIZE, MAINSCREEN_SIZE, false, SurfaceFormat.Color, DepthFormat.None );
       started = false;
   }
 
@@ -73,9 +73,9 @@ namespace crosstown
       {
         r = new Rectangle( 0, logo_tex.Height / 2,
                             logo_tex.Width, logo_tex.Height / 2 );
-        offset.X = ( 216 - logo_tex.Width ) / 2;
+        offset.X = ( MAINSCREEN_SIZE - logo_tex.Width ) / 2;
         // Bottom half sits from the screen's middle row, 108 of 216.
-        offset.Y = 108;
+        offset.Y = MAINSCREEN_SIZE / 2;
         spriteBatch.Draw( logo_tex, offset, r, sprite_color( 0 ) );
       }
 
@@ -83,8 +83,8 @@ namespace crosstown
       {
         r = new Rectangle( logo_tex.Width * 2 / 3, 0,
                            logo_tex.Width / 3, logo_tex.Height / 2 );
-        offset.X = ( 216 - logo_tex.Width ) / 2;
-        offset.Y = ( 216 - logo_tex.Height ) / 2;
+        offset.X = ( MAINSCREEN_SIZE - logo_tex.Width ) / 2;
+        offset.Y = ( MAINSCREEN_SIZE - logo_tex.Height ) / 2;
         offset.X += logo_tex.Width * 2 / 3;
         spriteBatch.Draw( logo_tex, offset, r, sprite_color( 3 ) );
       }
@@ -93,8 +93,8 @@ namespace crosstown
       {
         r = new Rectangle( logo_tex.Width / 3, 0,
                            logo_tex.Width / 3, logo_tex.Height / 2 );
-        offset.X = ( 216 - logo_tex.Width ) / 2;
-        offset.Y = ( 216 - logo_tex.Height ) / 2;
+        offset.X = ( MAINSCREEN_SIZE - logo_tex.Width ) / 2;
+        offset.Y = ( MAINSCREEN_SIZE - logo_tex.Height ) / 2;
         offset.X += logo_tex.Width / 3;
         spriteBatch.Draw( logo_tex, offset, r, sprite_color( 4 ) );
       }
@@ -102,8 +102,8 @@ namespace crosstown
       if(time > 10)
       {
         r = new Rectangle( 0, 0, logo_tex.Width / 3, logo_tex.Height / 2 );
-        offset.X = ( 216 - logo_tex.Width ) / 2;
-        offset.Y = ( 216 - logo_tex.Height ) / 2;
+        offset.X = ( MAINSCREEN_SIZE - logo_tex.Width ) / 2;
+        offset.Y = ( MAINSCREEN_SIZE - logo_tex.Height ) / 2;
         spriteBatch.Draw( logo_tex, offset, r, sprite_color( 1 ) );
       }
     }

@@ -116,7 +116,7 @@ namespace crosstown
 
 			started = false;
 			
-			screen = new RenderTarget2D(graphicsDevice, 27 * 8, 27 * 8, false, SurfaceFormat.Color, DepthFormat.None);
+			screen = new RenderTarget2D(graphicsDevice, MAINSCREEN_SIZE, MAINSCREEN_SIZE, false, SurfaceFormat.Color, DepthFormat.None);
 		
 			random = new System.Random();
 
@@ -574,29 +574,29 @@ namespace crosstown
 		{
 			int x, y;
 
-			for (x = 0; x < 11; x++)
+			for (x = 0; x < PATTERNSIZE; x++)
 			{
-				for (y = 0; y < 11; y++)
+				for (y = 0; y < PATTERNSIZE; y++)
 				{
 					if (x % 2 != 0 || y % 2 != 0)
 						blocks[x, y] = 0;
 					else
-						blocks[x, y] = 4;
+						blocks[x, y] = WALL_STR;
 					drilled[x, y] = false;
 				}
 			}
 
 			// Forcing these two cells solid stops the upper-left corner square from being opened
 			// on both sides by the random walls placed below, before the quarter is mirrored.
-			blocks[1, 0] = 4; // really, need this for very specific 5-block layouts with square in upper left
-			blocks[0, 1] = 4; // same as above
+			blocks[1, 0] = WALL_STR; // really, need this for very specific 5-block layouts with square in upper left
+			blocks[0, 1] = WALL_STR; // same as above
 			bool breakout;
 			// Every even cell in the quarter is a pillar; each pillar grows one wall in a random
 			// direction. A direction that would leave the quarter is rerolled, so every pillar
 			// always gains exactly one neighbour.
-			for (y = 0; y < 11; y += 2)
+			for (y = 0; y < PATTERNSIZE; y += 2)
 			{
-				for (x = 0; x < 11; x += 2)
+				for (x = 0; x < PATTERNSIZE; x += 2)
 				{
 					breakout = false;
 					while (!breakout)
@@ -605,26 +605,26 @@ namespace crosstown
 						switch (random.Next(4))
 						{
 							case 0:
-								if (x < 10)
-									blocks[x + 1, y] = 4;
+								if (x < PATTERNSIZE - 1)
+									blocks[x + 1, y] = WALL_STR;
 								else
 									breakout = false;
 								break;
 							case 1:
-								if (y < 10)
-									blocks[x, y + 1] = 4;
+								if (y < PATTERNSIZE - 1)
+									blocks[x, y + 1] = WALL_STR;
 								else
 									breakout = false;
 								break;
 							case 2:
 								if (x > 0)
-									blocks[x - 1, y] = 4;
+									blocks[x - 1, y] = WALL_STR;
 								else
 									breakout = false;
 								break;
 							case 3:
 								if (y > 0)
-									blocks[x, y - 1] = 4;
+									blocks[x, y - 1] = WALL_STR;
 								else
 									breakout = false;
 								break;
@@ -636,12 +636,12 @@ namespace crosstown
 			// The maze is generated only in the upper-left 11x11 quarter and then mirrored, first
 			// left to right and then top to bottom, so all four players get the same layout. Row
 			// and column 10 are the mirror axis and map onto themselves, e.g. x=3 copies to x=17.
-			for (y = 0; y < 11; y++)
-				for (x = 0; x < 11; x++)
-					blocks[20 - x, y] = blocks[x, y];
-			for (y = 0; y < 11; y++)
-				for (x = 0; x < 21; x++)
-					blocks[x, 20 - y] = blocks[x, y];
+			for (y = 0; y < PATTERNSIZE; y++)
+				for (x = 0; x < PATTERNSIZE; x++)
+					blocks[ARRAYSIZE - 1 - x, y] = blocks[x, y];
+			for (y = 0; y < PATTERNSIZE; y++)
+				for (x = 0; x < ARRAYSIZE; x++)
+					blocks[x, ARRAYSIZE - 1 - y] = blocks[x, y];
 
 
 			// Gems on screen scale with players: 1 player gives 4, 4 players give 10, which stays
@@ -653,7 +653,7 @@ namespace crosstown
 
 			// A cobrapede is placed in the centre on levels 20 and 40 (and every twentieth endless
 			// level), but never once the boss fight is active.
-			if ((level % 20 == 0) && (bossfight < 1))
+			if ((level % SNAKE_FREQ == 0) && (bossfight < 1))
 				new_monster(11, 11, (int)monster_enum.cobrapede, 0);
 
 			// Each level spawns one monster per level number at start, so level 12 begins with 12
@@ -661,7 +661,7 @@ namespace crosstown
 			for (x = 0; x < level; ++x)
 				implode_monster();
 
-			monster_timer = 180;
+			monster_timer = MONSTER_TIMER_MAX;
 
 			winner = 0;
 
@@ -819,7 +819,7 @@ namespace crosstown
 			if (parent.mode == mode_enum.endless)
 			{
 				// need to find the max we can generate right now
-				t = (level / 2) + 1;
+				t = (level / NEW_MTYPE_FREQ) + 1;
 				if (t > (int)monster_enum.cobrapede)
 					t = (int)monster_enum.cobrapede;
 				implode_monster(endless_monsters[random.Next(t)]);
@@ -846,9 +846,9 @@ namespace crosstown
 			// During the boss fight monsters arrive twice as often, every 90 frames instead of
 			// 180.
 			if (bossfight == 0)
-				monster_timer = 180;
+				monster_timer = MONSTER_TIMER_MAX;
 			else
-				monster_timer = 90;
+				monster_timer = MONSTER_TIMER_MAX / 2;
 		}
 
 		public void reaper_timer_check()
@@ -906,9 +906,9 @@ namespace crosstown
 				for (n = 0; n < MAX_PLAYERS; ++n)
 				{
 					// Four gems wins the level and gives 100 points.
-					if (player[n].qreds == 4)
+					if (player[n].qreds == QREDS_TO_WIN)
 					{
-						player[n].score += 100;
+						player[n].score += WIN_POINTS;
 						winner = n + 1;
 						win1_sfx.cue();
 					}
@@ -926,7 +926,7 @@ namespace crosstown
 			else
 				for (n = 0; n < MAX_MONSTERS; ++n)
 				{
-					if (monster[n].type == (int)monster_enum.piggy2 && monster[n].qreds == 4)
+					if (monster[n].type == (int)monster_enum.piggy2 && monster[n].qreds == QREDS_TO_WIN)
 					{
 						winner = n + 1;
 						win1_sfx.cue();
@@ -936,7 +936,7 @@ namespace crosstown
 
 		public void bossfight_level_check()
 		{
-			if (level == 40)
+			if (level == BOSSFIGHT_LEVEL)
 				bossfight = 1;
 		}
 
@@ -1403,13 +1403,13 @@ namespace crosstown
 		public void draw_maze(SpriteBatch spriteBatch)
 		{
 			Color c;
-			for (int y = 0; y < 21; y++)
+			for (int y = 0; y < ARRAYSIZE; y++)
 			{
-				for (int x = 0; x < 21; x++)
+				for (int x = 0; x < ARRAYSIZE; x++)
 				{
 					// The block colour changes every four levels and repeats after ten colours;
 					// drilled blocks flash white for one frame.
-					c = drilled[x, y] ? Color.White : block_color(level/4 % 10);
+					c = drilled[x, y] ? Color.White : block_color(level/NEW_BLOCKCOLOR_FREQ % NUM_BLOCKCOLORS);
 
 					if (blocks[x, y] > 0)
 						spriteBatch.Draw(block_tex, new Vector2((x + 3) * 8, (y + 3) * 8),

@@ -99,7 +99,7 @@ namespace crosstown
                     halfstep = !halfstep;
                 // A cemanx leaves a block of value 4 on each tile it leaves.
                 if (type == (int)constants_class.monster_enum.cemanx)
-                    parent.blocks[x, y] = 4;
+                    parent.blocks[x, y] = WALL_STR;
                 move2(facing);
                 loop_around();
                 reload = 5;
@@ -467,7 +467,7 @@ namespace crosstown
                 // lay an egg
                 parent.new_monster(x, y, (int)constants_class.monster_enum.dweeb, color);
                 superstep = !superstep;
-                reload = 100;
+                reload = DWEEB_HIVE_RELOAD;
                 return;
             }
             if (attack()) {

@@ -55,14 +55,14 @@ namespace crosstown
             powerdrill = false;
             superspeed = false;
             rapidshot = false;
-            grace = 180;
+            grace = MAX_GRACE;
             lvibe = 0;
             rvibe = 0;
         }
         public void activate()
         {
             this.active = true;
-            this.lives = 3;
+            this.lives = STARTING_LIVES;
             this.score = 0;
         }
         /// <summary>
@@ -258,7 +258,7 @@ namespace crosstown
                 int pColor = -attacker.type - 1;
                 if (pColor != color - 1)
                 {
-                    parent.player[pColor].score += 100;
+                    parent.player[pColor].score += PK_POINTS;
                 }
             }
         }

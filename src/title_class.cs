@@ -64,7 +64,7 @@ namespace crosstown
     public title_class( GraphicsDevice graphicsDevice, Game1 p )
     {
       parent = p;
-      screen = new RenderTarget2D( graphicsDevice, 216, 216, false, SurfaceFormat.Color, DepthFormat.None );
+      screen = new RenderTarget2D( graphicsDevice, MAINSCREEN_SIZE, MAINSCREEN_SIZE, false, SurfaceFormat.Color, DepthFormat.None );
       next_color = 0;
       press_start_visible = false;
       started = false;
@@ -79,9 +79,9 @@ namespace crosstown
       font = parent.font;
       // Centre horizontally on the 216-pixel target; integer division drops a half pixel on odd
       // widths.
-      title_pos = new Vector2( ( 216 - title_tex.Width ) / 2, 54 );
+      title_pos = new Vector2( ( MAINSCREEN_SIZE - title_tex.Width ) / 2, 54 );
       press_start_pos = new Vector2(
-        ( 216 - font.MeasureString( "PRESS START" ).X ) / 2, 162 );
+        ( MAINSCREEN_SIZE - font.MeasureString( "PRESS START" ).X ) / 2, 162 );
     }
 
     private void update_title_anim()
