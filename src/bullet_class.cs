@@ -33,10 +33,10 @@ namespace crosstown
             facing = f;
             switch (f)
             {
-                case 1: if (x == 20) {halfstep = true;} else {x++;} break;
-                case 2: if (y == 20) {halfstep = true;} else {y++;} break;
-                case 3: if (x == 0) {halfstep = true;} else {x--;} break;
-                case 4: if (y == 0) {halfstep = true;} else {y--;} break;
+                case FACE_RIGHT: if (x == PLAY_WIDTH - 1) {halfstep = true;} else {x++;} break;
+                case FACE_DOWN: if (y == PLAY_HEIGHT - 1) {halfstep = true;} else {y++;} break;
+                case FACE_LEFT: if (x == 0) {halfstep = true;} else {x--;} break;
+                case FACE_UP: if (y == 0) {halfstep = true;} else {y--;} break;
             }
             this.loop_around();
             visible = true;
@@ -113,10 +113,10 @@ namespace crosstown
             switch (facing)
             {
                 // Wraps across the 21-cell grid (0..20): stepping right from 20 lands on 0.
-                case 1: if (x==20) {x=0;} else {x++;} break;
-                case 2: if (y==20) {y=0;} else {y++;} break;
-                case 3: if (x==0) {x=20;} else {x--;} break;
-                case 4: if (y==0) {y=20;} else {y--;} break;
+                case FACE_RIGHT: if (x==PLAY_WIDTH - 1) {x=0;} else {x++;} break;
+                case FACE_DOWN: if (y==PLAY_HEIGHT - 1) {y=0;} else {y++;} break;
+                case FACE_LEFT: if (x==0) {x=PLAY_WIDTH - 1;} else {x--;} break;
+                case FACE_UP: if (y==0) {y=PLAY_HEIGHT - 1;} else {y--;} break;
             }
             this.hit_check();
             reload = 1;
@@ -136,7 +136,7 @@ namespace crosstown
             {
                 if (halfstep)
                 {
-                    if (facing == 1) { xx += 4; }
+                    if (facing == FACE_RIGHT) { xx += 4; }
                     else { xx += -4; }
                 }
                 // A horizontal bullet is drawn as an 8x2 streak centred vertically, with the
@@ -147,7 +147,7 @@ namespace crosstown
             {
                 if (halfstep)
                 {
-                    if (facing == 2) { yy += 4; }
+                    if (facing == FACE_DOWN) { yy += 4; }
                     else { yy += -4; }
                 }
                 r = new Rectangle(xx + 4 - 1, yy, 2, 8);

@@ -31,7 +31,7 @@ namespace crosstown {
         public void start(int t,int c) {
             type=t;
             color=c;
-            facing=1;
+            facing=FACE_RIGHT;
             visible=true;
             victory=false;
         }
@@ -98,14 +98,14 @@ namespace crosstown {
                 // Only facings 1 and 3 are drawn; any other value draws nothing.
                 switch(facing)
                 {
-                    case 1 :
+                    case FACE_RIGHT :
                         // A halfstep draws the sprite half a cell ahead, e.g. x=3 draws at 28
                         // instead of 24.
                         if(halfstep) where+=new Vector2(4,0);
                         spriteBatch.Draw(tex, where, r,c2);
                         spriteBatch.Draw(tex, where, r2,c); //under
                         break;
-                    case 3:
+                    case FACE_LEFT:
                         if(halfstep) where-=new Vector2(4,0);
                         // Adding origin to the position and pivoting on origin flips the sprite
                         // within its own 8x8 cell.
@@ -127,11 +127,11 @@ namespace crosstown {
 
                 switch(facing)
                 {
-                    case 1 :
+                    case FACE_RIGHT :
                         if(halfstep) where+=new Vector2(4,0);
                         spriteBatch.Draw(tex, where, r, c);
                         break;
-                    case 3:
+                    case FACE_LEFT:
                         if(halfstep) where-=new Vector2(4,0);
                         spriteBatch.Draw(tex, where + origin, r, c, 0f, origin, Vector2.One, SpriteEffects.FlipHorizontally, 0f);
                         break;

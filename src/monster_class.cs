@@ -27,7 +27,7 @@ namespace crosstown
             halfstep = false;
             visible = true;
             if (type == (int)constants_class.monster_enum.dweeb_hive)
-                facing = 1;
+                facing = FACE_RIGHT;
             else
                 facing = parent.random.Next(4) + 1;
             powerdrill = (type == (int)constants_class.monster_enum.dogdozer ||
@@ -145,19 +145,19 @@ namespace crosstown
                     xx = parent.qred[w].x;
                     yy = parent.qred[w].y;
                     if (Math.Abs(x - xx) > Math.Abs(y - yy))
-                        facing = (x < xx ? 1 : 3);
+                        facing = (x < xx ? FACE_RIGHT : FACE_LEFT);
                     else
-                        facing = (y < yy ? 2 : 4);
+                        facing = (y < yy ? FACE_DOWN : FACE_UP);
                     // Any direction toward the target that wallcheck allows overrides the axis
                     // choice, so a wall on the long axis does not leave the monster stuck.
-                    if (x < xx && wallcheck(1))
-                        facing = 1;
-                    else if (y < yy && wallcheck(2))
-                        facing = 2;
-                    else if (x > xx && wallcheck(3))
-                        facing = 3;
-                    else if (y > yy && wallcheck(4))
-                        facing = 4;
+                    if (x < xx && wallcheck(FACE_RIGHT))
+                        facing = FACE_RIGHT;
+                    else if (y < yy && wallcheck(FACE_DOWN))
+                        facing = FACE_DOWN;
+                    else if (x > xx && wallcheck(FACE_LEFT))
+                        facing = FACE_LEFT;
+                    else if (y > yy && wallcheck(FACE_UP))
+                        facing = FACE_UP;
                 }
                 charge();
             }
@@ -190,17 +190,17 @@ namespace crosstown
                     xx = parent.player[w].x;
                     yy = parent.player[w].y;
                     if (Math.Abs(x - xx) > Math.Abs(y - yy))
-                        facing = (x < xx ? 1 : 3);
+                        facing = (x < xx ? FACE_RIGHT : FACE_LEFT);
                     else
-                        facing = (y < yy ? 2 : 4);
-                    if (x < xx && wallcheck(1))
-                        facing = 1;
-                    else if (y < yy && wallcheck(2))
-                        facing = 2;
-                    else if (x > xx && wallcheck(3))
-                        facing = 3;
-                    else if (y > yy && wallcheck(4))
-                        facing = 4;
+                        facing = (y < yy ? FACE_DOWN : FACE_UP);
+                    if (x < xx && wallcheck(FACE_RIGHT))
+                        facing = FACE_RIGHT;
+                    else if (y < yy && wallcheck(FACE_DOWN))
+                        facing = FACE_DOWN;
+                    else if (x > xx && wallcheck(FACE_LEFT))
+                        facing = FACE_LEFT;
+                    else if (y > yy && wallcheck(FACE_UP))
+                        facing = FACE_UP;
                 }
                 charge();
             }
@@ -236,17 +236,17 @@ namespace crosstown
                     xx = parent.monster[w].x;
                     yy = parent.monster[w].y;
                     if (Math.Abs(x - xx) > Math.Abs(y - yy))
-                        facing = (x < xx ? 1 : 3);
+                        facing = (x < xx ? FACE_RIGHT : FACE_LEFT);
                     else
-                        facing = (y < yy ? 2 : 4);
-                    if (x < xx && wallcheck(1))
-                        facing = 1;
-                    else if (y < yy && wallcheck(2))
-                        facing = 2;
-                    else if (x > xx && wallcheck(3))
-                        facing = 3;
-                    else if (y > yy && wallcheck(4))
-                        facing = 4;
+                        facing = (y < yy ? FACE_DOWN : FACE_UP);
+                    if (x < xx && wallcheck(FACE_RIGHT))
+                        facing = FACE_RIGHT;
+                    else if (y < yy && wallcheck(FACE_DOWN))
+                        facing = FACE_DOWN;
+                    else if (x > xx && wallcheck(FACE_LEFT))
+                        facing = FACE_LEFT;
+                    else if (y > yy && wallcheck(FACE_UP))
+                        facing = FACE_UP;
                 }
                 charge();
             }
@@ -259,10 +259,10 @@ namespace crosstown
         private void pursue(sprite_class s)
         {
             if (!s.visible) facing = parent.random.Next(1, 5);
-            else if (s.x > x) facing = 1;
-            else if (s.y > y) facing = 2;
-            else if (s.x < x) facing = 3;
-            else facing = 4;
+            else if (s.x > x) facing = FACE_RIGHT;
+            else if (s.y > y) facing = FACE_DOWN;
+            else if (s.x < x) facing = FACE_LEFT;
+            else facing = FACE_UP;
         }
 
         /// <summary>
@@ -271,10 +271,10 @@ namespace crosstown
         private void flee(sprite_class s)
         {
             if (!s.visible) facing = parent.random.Next(1, 5);
-            else if (s.x > x) facing = 3;
-            else if (s.y > y) facing = 4;
-            else if (s.x < x) facing = 1;
-            else facing = 2;
+            else if (s.x > x) facing = FACE_LEFT;
+            else if (s.y > y) facing = FACE_UP;
+            else if (s.x < x) facing = FACE_RIGHT;
+            else facing = FACE_DOWN;
         }
 
         private bool can_see(sprite_class s)
@@ -394,14 +394,14 @@ namespace crosstown
         {
             if (v.y == y) {
                 if (v.x > x)
-                    return 1;
+                    return FACE_RIGHT;
                 else
-                    return 3;
+                    return FACE_LEFT;
             } else {
                 if (v.y > y)
-                    return 2;
+                    return FACE_DOWN;
                 else
-                    return 4;
+                    return FACE_UP;
             }
         }
 
@@ -672,7 +672,7 @@ namespace crosstown
             // The grid is drawn three tiles in from the screen edge.
             Vector2 v = new Vector2(((x + 3) * BLOCKSIZE), ((y + 3) * BLOCKSIZE));
             halfstep = false;
-            facing = 1;
+            facing = FACE_RIGHT;
             for (int i = 0; i < 4; i++) {
                 // Four qreds, 90 degrees apart, orbit the winning piggy; the angle advances 4
                 // degrees per reload tick and the radius grows by one pixel every 4 ticks.
@@ -704,25 +704,25 @@ namespace crosstown
                 Vector2 origin = new Vector2(BLOCKSIZE / 2, BLOCKSIZE / 2);
                 Color c = sprite_color(color);
                 switch (facing) {
-                    case 1:
+                    case FACE_RIGHT:
                         // right
                         if (halfstep)
                             v += new Vector2(BLOCKSIZE / 2, 0);
                         spriteBatch.Draw(tex, v, srect, c);
                         break;
-                    case 2:
+                    case FACE_DOWN:
                         // down
                         if (halfstep)
                             v += new Vector2(0, BLOCKSIZE / 2);
                         spriteBatch.Draw(tex, v + origin, srect, c, ((float)Math.PI / 2), origin, new Vector2(1, 1), SpriteEffects.None, 0);
                         break;
-                    case 3:
+                    case FACE_LEFT:
                         // left
                         if (halfstep)
                             v -= new Vector2(BLOCKSIZE / 2, 0);
                         spriteBatch.Draw(tex, v + origin, srect, c, 0, origin, new Vector2(1, 1), SpriteEffects.FlipHorizontally, 0);
                         break;
-                    case 4:
+                    case FACE_UP:
                         // up
                         if (halfstep)
                             v -= new Vector2(0, BLOCKSIZE / 2);

@@ -46,8 +46,8 @@ namespace crosstown
             y = (int)startpos.Y;
             // Odd colours start at x=1 and face right; even colours start at x=19 and face left,
             // so each player faces into the grid.
-            if (color % 2 == 1) { facing = 1; }
-            else { facing = 3; }
+            if (color % 2 == 1) { facing = FACE_RIGHT; }
+            else { facing = FACE_LEFT; }
             visible = true;
             qreds = 0;
             reload = 0;
@@ -132,10 +132,10 @@ namespace crosstown
             }
             // Directions are checked in the order right, down, left, up, so diagonal input
             // resolves to the first match. A result of 0 means no direction.
-            if (gamePad.ThumbSticks.Left.X > .5 || gamePad.DPad.Right == ButtonState.Pressed || keyboard.IsKeyDown(Keys.Right)) { return 1; }
-            else if (gamePad.ThumbSticks.Left.Y < -.5 || gamePad.DPad.Down == ButtonState.Pressed || keyboard.IsKeyDown(Keys.Down)) { return 2; }
-            else if (gamePad.ThumbSticks.Left.X < -.5 || gamePad.DPad.Left == ButtonState.Pressed || keyboard.IsKeyDown(Keys.Left)) { return 3; }
-            else if (gamePad.ThumbSticks.Left.Y > .5 || gamePad.DPad.Up == ButtonState.Pressed || keyboard.IsKeyDown(Keys.Up)) { return 4; }
+            if (gamePad.ThumbSticks.Left.X > .5 || gamePad.DPad.Right == ButtonState.Pressed || keyboard.IsKeyDown(Keys.Right)) { return FACE_RIGHT; }
+            else if (gamePad.ThumbSticks.Left.Y < -.5 || gamePad.DPad.Down == ButtonState.Pressed || keyboard.IsKeyDown(Keys.Down)) { return FACE_DOWN; }
+            else if (gamePad.ThumbSticks.Left.X < -.5 || gamePad.DPad.Left == ButtonState.Pressed || keyboard.IsKeyDown(Keys.Left)) { return FACE_LEFT; }
+            else if (gamePad.ThumbSticks.Left.Y > .5 || gamePad.DPad.Up == ButtonState.Pressed || keyboard.IsKeyDown(Keys.Up)) { return FACE_UP; }
             else { return 0; }
         }
 
@@ -286,7 +286,7 @@ namespace crosstown
                 legs = new Rectangle(16,0,8,8);
                 body = new Rectangle(16,8,8,8);
                 halfstep = false;
-                facing = 1;
+                facing = FACE_RIGHT;
                 for (int i=0;i<4;i++)
                 {
                     // Four qred sprites orbit 90 degrees apart, with radius and colour driven by
@@ -310,24 +310,24 @@ namespace crosstown
             }
             switch (facing)
             {
-                case 1:
+                case FACE_RIGHT:
                     if (halfstep) { position += new Vector2(4, 0); }
                     spriteBatch.Draw(tex, position, legs, priCol);
                     spriteBatch.Draw(tex, position, body, col);
                     break;
-                case 2:
+                case FACE_DOWN:
                     if (halfstep) { position += new Vector2(0, 4); }
                     // Rotated draws pivot about the 4,4 centre, so position is shifted by origin
                     // to keep the sprite on its cell.
                     spriteBatch.Draw(tex, position + origin, legs, priCol, (float)Math.PI / 2, origin, new Vector2(1, 1), SpriteEffects.None, 0);
                     spriteBatch.Draw(tex, position + origin, body, col, (float)Math.PI / 2, origin, new Vector2(1, 1), SpriteEffects.None, 0);
                     break;
-                case 3:
+                case FACE_LEFT:
                     if (halfstep) { position -= new Vector2(4, 0); }
                     spriteBatch.Draw(tex, position + origin, legs, priCol, 0, origin, new Vector2(1, 1), SpriteEffects.FlipHorizontally, 0);
                     spriteBatch.Draw(tex, position + origin, body, col, 0, origin, new Vector2(1, 1), SpriteEffects.FlipHorizontally, 0);
                     break;
-                case 4:
+                case FACE_UP:
                     if (halfstep) { position -= new Vector2(0, 4); }
                     spriteBatch.Draw(tex, position + origin, legs, priCol, -(float)Math.PI / 2, origin, new Vector2(1, 1), SpriteEffects.None, 0);
                     spriteBatch.Draw(tex, position + origin, body, col, -(float)Math.PI / 2, origin, new Vector2(1, 1), SpriteEffects.None, 0);
