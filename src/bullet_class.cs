@@ -128,10 +128,10 @@ namespace crosstown
         public void draw(SpriteBatch spriteBatch,Texture2D tex)
         {
             if (!visible){return;}
-            int foreshadow = 24;
+            int border = MARGIN * BLOCKSIZE;
             Rectangle r;
-            int xx = x*8 + foreshadow;
-            int yy = y*8 + foreshadow;
+            int xx = x*8 + border;
+            int yy = y*8 + border;
             if (facing % 2 == 1)
             {
                 if (halfstep)

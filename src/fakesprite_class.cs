@@ -46,7 +46,7 @@ namespace crosstown {
                 // draw clears it.
                 if (superspeed) superstep = !superstep;
                 else halfstep = !halfstep;
-                move2(facing);
+                step(facing);
                 reload=5;
             }
         }

@@ -100,7 +100,7 @@ namespace crosstown
                 // A cemanx leaves a block of value 4 on each tile it leaves.
                 if (type == (int)constants_class.monster_enum.cemanx)
                     parent.blocks[x, y] = WALL_STR;
-                move2(facing);
+                step(facing);
                 loop_around();
                 reload = 5;
                 qred_get_check();

@@ -255,10 +255,10 @@ namespace crosstown
             {
                 // Reverses the -color owner encoding. A bullet from player index p is worth 100
                 // points to p unless it hits its own shooter.
-                int pColor = -attacker.type - 1;
-                if (pColor != color - 1)
+                int shooter = -attacker.type - 1;
+                if (shooter != color - 1)
                 {
-                    parent.player[pColor].score += PK_POINTS;
+                    parent.player[shooter].score += PK_POINTS;
                 }
             }
         }

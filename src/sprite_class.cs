@@ -163,7 +163,7 @@ namespace crosstown
       }
       return false;
     }
-    protected void move2( int d )
+    protected void step( int d )
     {
       // A move only changes the cell on the second half of a step; halfstep was flipped before
       // this call.
@@ -246,13 +246,13 @@ namespace crosstown
         if( superspeed ) superstep = !superstep;
         else halfstep = !halfstep;
         facing = d;
-        move2(d);
+        step(d);
       }
       else if(wallcheck(facing) && occupied(facing) == 0)
       {
         if( superspeed ) superstep = !superstep;
         else halfstep = !halfstep;
-        move2(facing);
+        step(facing);
       }
       else
       {
