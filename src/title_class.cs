@@ -94,7 +94,7 @@ namespace crosstown
       if(MediaPlayer.PlayPosition >= anim_time[title_anim_step]) switch(title_anim_step)
       {
         case 0:
-          sprite[0].start( -4, 15, -1, 1, 1 );
+          sprite[0].start( -4, 15, -1, 1, FACE_RIGHT );
           sprite[0].reload = 0;
           title_anim_step = 1;
           break;
@@ -106,13 +106,13 @@ namespace crosstown
             int t = 2;
             for( i = 0; i < 15; i++ )
             {
-              sprite[i + 1].start( sprite[0].x + 3 + i, 15, i, t, 3 );
+              sprite[i + 1].start( sprite[0].x + 3 + i, 15, i, t, FACE_LEFT );
               // Modulo then increment keeps t in the range 1 to 4, never 0.
               t %= 4;
               t++;
             }
-            sprite[0].facing = 3;
-            sprite[17].start( sprite[0].x + 15 + 12, 15, 17, 1, 3 );
+            sprite[0].facing = FACE_LEFT;
+            sprite[17].start( sprite[0].x + 15 + 12, 15, (int)monster_enum.dweeb, 1, FACE_LEFT );
             title_anim_step = 2;
           }
           break;
@@ -123,8 +123,8 @@ namespace crosstown
           }
           else
           {
-            sprite[0].start( -1, 15, 17, 1, 1 );
-            sprite[1].start( -3, 15, 1, 3, 1 );
+            sprite[0].start( -1, 15, (int)monster_enum.dweeb, 1, FACE_RIGHT );
+            sprite[1].start( -3, 15, (int)monster_enum.chom, 3, FACE_RIGHT );
             title_anim_step = 3;
           }
           break;
@@ -136,10 +136,10 @@ namespace crosstown
           }
           else
           {
-            sprite[0].type = 11;
+            sprite[0].type = (int)monster_enum.aggrogator;
             sprite[0].color = 2;
-            sprite[0].facing = 3;
-            sprite[1].facing = 3;
+            sprite[0].facing = FACE_LEFT;
+            sprite[1].facing = FACE_LEFT;
             title_anim_step = 4;
           }
           break;
@@ -155,11 +155,11 @@ namespace crosstown
             {
               int x = i % 3,
                   y = i / 3;
-              sprite[i + 1].start( x - 4, y + 14, 17, 4, 1 );
+              sprite[i + 1].start( x - 4, y + 14, (int)monster_enum.dweeb, 4, FACE_RIGHT );
               sprite[i + 1].reload = 0;
               sprite[i + 1].halfstep = false;
             }
-            sprite[0].facing = 1;
+            sprite[0].facing = FACE_RIGHT;
             sprite[0].x = 0;
             title_anim_step = 5;
           }
@@ -188,7 +188,7 @@ namespace crosstown
           else if(implosion.visible) implosion.move();
           else
           {
-            sprite[0].start( 10, 15, 6, 2, 1 );
+            sprite[0].start( 10, 15, (int)monster_enum.splood, 2, FACE_RIGHT );
             title_anim_step++;
           }
           break;
@@ -201,7 +201,7 @@ namespace crosstown
           else if(implosion.visible) implosion.move();
           else
           {
-            sprite[1].start( 16, 15, 6, 4, 3 );
+            sprite[1].start( 16, 15, (int)monster_enum.splood, 4, FACE_LEFT );
             title_anim_step++;
           }
           break;
@@ -246,7 +246,7 @@ namespace crosstown
           // i reaches 4 only when the loop found no hidden qred, meaning all four are showing.
           if(i == 4)
           {
-            sprite[0].start( -2, 15, -1, 1, 1 );
+            sprite[0].start( -2, 15, -1, 1, FACE_RIGHT );
             sprite[0].superspeed = false;
             sprite[0].halfstep = true;
             title_anim_step++;
