@@ -137,7 +137,7 @@ namespace crosstown
                 if (halfstep)
                 {
                     if (facing == FACE_RIGHT) { xx += 4; }
-                    else { xx += -4; }
+                    else { xx -= 4; }
                 }
                 // A horizontal bullet is drawn as an 8x2 streak centred vertically, with the
                 // offset +4-1 giving rows 3-4 of the cell.
@@ -148,7 +148,7 @@ namespace crosstown
                 if (halfstep)
                 {
                     if (facing == FACE_DOWN) { yy += 4; }
-                    else { yy += -4; }
+                    else { yy -= 4; }
                 }
                 r = new Rectangle(xx + 4 - 1, yy, 2, 8);
             }

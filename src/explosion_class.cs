@@ -82,7 +82,7 @@ namespace crosstown
             {
                 Rectangle rect = new Rectangle((int)piece[i].X-1, (int)piece[i].Y-1, 2, 2);
                 // Colour values below 1 flicker randomly among colours 1..4 on every draw.
-                if (color < 1) { c = base.sprite_color(parent.random.Next(4) + 1); }
+                if (color < 1) { c = sprite_color(parent.random.Next(4) + 1); }
                 else { c = sprite_color(color); }
                 spriteBatch.Draw(tex, rect, c);
             }

@@ -79,7 +79,7 @@ namespace crosstown
             for (int i = 0; i < NUM_EXPLOSION_PIECES; i++)
             {
                 Rectangle rect = new Rectangle((int)piece[i].X-1, (int)piece[i].Y-1, 2, 2);
-                if (type == 0) { c = base.sprite_color(parent.random.Next(4) + 1); }
+                if (type == 0) { c = sprite_color(parent.random.Next(4) + 1); }
                 else { c = sprite_color(color); }
                 spriteBatch.Draw(tex, rect, c);
             }

@@ -880,7 +880,7 @@ namespace crosstown
             Vector2 center = new Vector2(parent.screen.Width / 2, parent.screen.Width / 2);
             // Scaling the one-pixel texture by size around origin (.5, .5) draws a size-by-size
             // square spinning about its centre.
-            spriteBatch.Draw(pixeltex, center, null, c, (float)(rot * Math.PI) / 180, new Vector2(.5f, .5f), (float)size,
+            spriteBatch.Draw(pixeltex, center, null, c, (float)(rot * Math.PI) / 180, new Vector2(.5f, .5f), size,
                 SpriteEffects.None, 0);
         }
 
