@@ -238,25 +238,25 @@ namespace crosstown
 
 		private void set_monster_points()
 		{
-			monster_points[0] = 1;
-			monster_points[17] = 1;
-			monster_points[1] = 2;
-			monster_points[4] = 3;
-			monster_points[11] = 4;
-			monster_points[2] = 5;
-			monster_points[10] = 5;
-			monster_points[3] = 6;
-			monster_points[12] = 6;
-			monster_points[13] = 7;
-			monster_points[6] = 7;
-			monster_points[5] = 8;
-			monster_points[8] = 9;
-			monster_points[9] = 10;
-			monster_points[7] = 0;
-			monster_points[14] = 11;
+			monster_points[(int)monster_enum.neener] = 1;
+			monster_points[(int)monster_enum.dweeb] = 1;
+			monster_points[(int)monster_enum.chom] = 2;
+			monster_points[(int)monster_enum.dweeb_hive] = 3;
+			monster_points[(int)monster_enum.aggrogator] = 4;
+			monster_points[(int)monster_enum.dogdozer] = 5;
+			monster_points[(int)monster_enum.cemanx] = 5;
+			monster_points[(int)monster_enum.tallephant] = 6;
+			monster_points[(int)monster_enum.zook] = 6;
+			monster_points[(int)monster_enum.umbrellaman] = 7;
+			monster_points[(int)monster_enum.splood] = 7;
+			monster_points[(int)monster_enum.bounceback] = 8;
+			monster_points[(int)monster_enum.guttersnipe] = 9;
+			monster_points[(int)monster_enum.mulector] = 10;
+			monster_points[(int)monster_enum.gronk] = 0;
+			monster_points[(int)monster_enum.myzer] = 11;
 
 			// we won't count the piggy in score-stuff!
-			monster_points[19] = 0;
+			monster_points[(int)monster_enum.piggy2] = 0;
 		}
 
 		private void set_level_monsters()
